@@ -1,0 +1,4 @@
+namespace GarroRa.Control.Report
+{
+    public delegate void DeleteCustomReportMenuItemHandler(string strMenuItemName);
+}

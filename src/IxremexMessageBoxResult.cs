@@ -1,0 +1,14 @@
+namespace GarroRa
+{
+    /// <summary>
+    /// 自定义对话框的返回值
+    /// </summary>
+    enum IxremexMessageBoxResult
+    {
+        Result_Cancel = 0,
+
+        Result_Ok = 1
+    }
+
+
+}

@@ -1,0 +1,4 @@
+namespace GarroRa
+{
+    public delegate bool ThresholdChangedHandler(int newThreshold);
+}

@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace GarroRa
+{
+    public delegate void myRoutedPropertyChangedEventHandler<T>(object sender, myRoutedPropertyChangedEventArgs<T> e);
+}
