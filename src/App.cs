@@ -8,11 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Printing;
 using System.Windows.Markup;
-using Xceed.Wpf.AvalonDock.Controls;
-using Xceed.Wpf.AvalonDock.Layout;
-using Xceed.Wpf.AvalonDock.Layout.Serialization;
-using Xceed.Wpf.AvalonDock;
-using Xceed.Wpf.AvalonDock.Layout;
 using System.Windows.Controls;
 
 namespace GarroRa

@@ -311,7 +311,7 @@ namespace GarroRa
             string sPromptMessage = CLanguageHelper.FromResourceDictionary("MessageBox.AppExitPrompt");
             IxremexMessageBoxResult res = ShareElement.ShowQuesitionMessage(sPromptMessage);
 
-            if (res == IxremexMessageBoxResult.No)
+            if (res == IxremexMessageBoxResult.Result_Cancel)
             {
                 return; // 结束保存处理函数
             }

@@ -299,7 +299,4 @@ namespace GarroRa
 
         #endregion
     }
-    #region 模式切换事件委托
-    public delegate void ChangeModeNameHandler(string strModrname, bool bAdd);
-    #endregion
 }

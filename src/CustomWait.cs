@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Threading;
 using System.Windows.Threading;
-using SRModels;
 namespace GarroRa
 {
     class CustomWait

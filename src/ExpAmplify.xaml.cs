@@ -109,7 +109,7 @@ namespace GarroRa
 
         private void HandleExpAmlify(int startT, int Exp)
         {
-            CUndoOrRedo UndoHelper = App.UndoOrRedo;
+            UndoOrRedo UndoHelper = App.UndoOrRedo;
             UndoHelper.UndoBeginOrEndPush(true);
             for (int i = 0; i < (int)ConstFactor.Profile_count; i++)
             {

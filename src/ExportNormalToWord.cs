@@ -92,7 +92,7 @@ namespace GarroRa
             fPageCellHeight = (float)pageItem.LineHeight();
 
             Table _wdTable = InsertTable(pageItem.RowsPerPage + pageItem.NeedAppendBlankLines, pageItem.ColumnsPerPage, fPageCellHeight, fPageCellWidth);
-            this.SetTableFormat(_wdTable);
+            this.SetTableFormat(_wdTable, false);
 
             int nCol = 0;
             int pre_r = -1;
@@ -112,10 +112,10 @@ namespace GarroRa
                     }
                     MergeCell(_wdTable, cell_item.RowIndex, nCol, cell_item.RowSpans, cell_item.ColumnSpans);
 
-                    if (ParameterTableCellItem.ItemType.ContentType_Text == cell_item.ContentType)
+                    if (ParameterTableCellItem.IXREMEXCellContentType.Text == cell_item.ContentType)
                     {
                         SetCellText(_wdTable, cell_item, nCol);
-                        this.SetCellVerticalAlignment(_wdTable, cell_item.RowIndex, nCol);
+                        this.SetCellVerticalAlignment(_wdTable, cell_item.RowIndex, nCol, (int)CellVerticalAlignment.Center);
                     }
                     else
                     {

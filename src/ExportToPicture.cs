@@ -125,8 +125,8 @@ namespace GarroRa
 
                     arrLastCellWidths[cell_item.ColumnIndex] = width;
 
-                    DrawImage.DrawHalfBorder(backBufferGraphics, X, Y, width, height, pen);
-                    if (ParameterTableCellItem.ItemType.ContentType_Text == cell_item.ContentType)
+                    DrawImage.DrawHalfBorder(backBufferGraphics, X, Y, width, height, pen, false);
+                    if (ParameterTableCellItem.IXREMEXCellContentType.Text == cell_item.ContentType)
                     {
                         int nBorder = (0 == cell_item.CellStyleIndex) ? 0 : 1;
                         DrawImage.DrawMyString(backBufferGraphics, cell_item.CellContent, X, Y, width, height, font, brush, nBorder, true);
@@ -171,7 +171,7 @@ namespace GarroRa
             int width = (int)System.Math.Truncate(pageItem.GetColumnWidth(nCol, pageItem.ColumnsPerPage - nCol));
             int height = (int)System.Math.Truncate(pageItem.GetRowHeight(nRow, 1));
 
-            DrawImage.DrawHalfBorder(backBufferGraphics, X, Y, width, height, pen);
+            DrawImage.DrawHalfBorder(backBufferGraphics, X, Y, width, height, pen, false);
         }
 
         private void FillBlankRows(Graphics backBufferGraphics, ReportPageItem pageItem, int nRow,
@@ -193,7 +193,7 @@ namespace GarroRa
                         X1 += arrLastCellWidths[j];
                         continue;
                     }
-                    DrawImage.DrawHalfBorder(backBufferGraphics, X1, Y, arrLastCellWidths[j], CellHeight, pen);
+                    DrawImage.DrawHalfBorder(backBufferGraphics, X1, Y, arrLastCellWidths[j], CellHeight, pen, false);
                     X1 += arrLastCellWidths[j];
                 }
 

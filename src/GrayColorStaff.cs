@@ -11,7 +11,7 @@ using System.Windows.Controls;
 
 namespace GarroRa
 {
-    public class GrayColorStaff : Control
+    public class GrayColorStaff : System.Windows.Controls.Control
     {
         public static readonly DependencyProperty ColorCountProperty;
         public static readonly DependencyProperty StartGrayProperty ;

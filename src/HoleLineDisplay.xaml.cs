@@ -14,7 +14,6 @@ using System.Windows.Data;
 
 namespace GarroRa
 {
-    public delegate void ImproveErrorHandler();
     /// <summary>
     /// HoleLineDisplay.xaml 的交互逻辑
     /// </summary>
@@ -105,9 +104,9 @@ namespace GarroRa
 
             // Crop indices times the step give the depths the dialog starts with; the total length
             // is (count - 1) * step, e.g. 101 depths at 0.01 give 1.0.
-            Single startPos = App.WaveHandleHelper.InterceptionHeadI * App.myAppFile.get_ShiftStep();
-            Single endPos = App.WaveHandleHelper.InterceptionTailI * App.myAppFile.get_ShiftStep();
-            Single totalLength = (App.myAppFile.DeepCount() - 1) * App.myAppFile.get_ShiftStep();
+            Single startPos = App.WaveHandleHelper.InterceptionHeadI * App.myAppFile.ShiftStep;
+            Single endPos = App.WaveHandleHelper.InterceptionTailI * App.myAppFile.ShiftStep;
+            Single totalLength = (App.myAppFile.DeepCount() - 1) * App.myAppFile.ShiftStep;
             winInterception winDeepInterception = new winInterception(startPos, endPos, totalLength, winInterception.eInterceptionMode.HoleLine_Interception);
             winDeepInterception.Owner = Application.Current.MainWindow;
             winDeepInterception.ShowInTaskbar = false;
@@ -127,7 +126,7 @@ namespace GarroRa
 
         private void HandlerDepthIntercaption(Single fStartDepth, Single fEndDepth)
         {
-            float shiftStep = App.myAppFile.get_ShiftStep();
+            float shiftStep = App.myAppFile.ShiftStep;
             // Depths are rounded to the nearest index: 0.257 at step 0.01 gives 26.2, which
             // becomes 26.
             int headIndex = (int)((fStartDepth / shiftStep) + 0.5);

@@ -3,7 +3,7 @@ namespace GarroRa
     /// <summary>
     /// 自定义对话框的返回值
     /// </summary>
-    enum IxremexMessageBoxResult
+    public enum IxremexMessageBoxResult
     {
         Result_Cancel = 0,
 

@@ -8,7 +8,7 @@ namespace GarroRa
     /// <summary>
     /// DataTrackerStaff的详细基类
     /// </summary>
-    public class MyBaseStaff : Control
+    public class MyBaseStaff : System.Windows.Controls.Control
     {
         //成员变量
         protected bool _isleftpressed;

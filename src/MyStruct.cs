@@ -5,7 +5,6 @@
 using System.Windows;
 using System.Windows.Media;
 
-using GarroRa.SDK;
 
 namespace GarroRa
 {

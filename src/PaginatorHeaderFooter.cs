@@ -5,8 +5,6 @@ using System.Windows.Media;
 using System.Windows.Markup;
 using System.Windows.Xps.Packaging;
 using System.Windows.Xps.Serialization;
-using Aspose.Words;
-using Aspose.Words.Properties;
 using System.Windows.Controls;
 using System.Printing;
 using System.Windows.Xps;

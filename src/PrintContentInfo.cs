@@ -8,6 +8,11 @@ namespace GarroRa
     // 打印报表参数
     public class PrintContentInfo : INotifyPropertyChanged
     {
+        /// <summary>
+        /// 报表样式（StyleIndex 的取值）
+        /// </summary>
+        public enum PageStyle { LIST10, LIST20 }
+
        
         public PrintContentInfo()
         {

@@ -9,12 +9,12 @@ namespace GarroRa
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return (RulerValueOrientation) ((RadialDirection) value == RadialDirection.LeftToRight ? 0 : 1);
+            return (RulerValueOrientation) ((RadialDirection) value == RadialDirection.leftToRight ? 0 : 1);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return (RadialDirection) ((RulerValueOrientation) value == RulerValueOrientation.Horizontal ? 0 : 1);
+            return (RadialDirection) ((RulerValueOrientation) value == RulerValueOrientation.Asc ? 0 : 1);
         }
 
         #endregion

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Aspose.Words;
-using Aspose.Words.Tables;
 using System.Windows;
 using System.Windows.Controls;
 using System.Drawing;

@@ -20,7 +20,11 @@ namespace GarroRa
         /// <summary>
         /// 导出到位图文件
         /// </summary>
-        ExportToBitmap
+        ExportToBitmap,
+        /// <summary>
+        /// 确认界面
+        /// </summary>
+        ToConfirmUI
 
     }
 }

@@ -94,7 +94,7 @@ namespace GarroRa
                         FontFamily = new FontFamily(App.PrintPageInfo.TableFontName),
                         Style = (0 == cell_item.CellStyleIndex) ? _boderCellStyle : _titleCellStyle
                     };
-                    if (ParameterTableCellItem.ItemType.ContentType_Text == cell_item.ContentType)
+                    if (ParameterTableCellItem.IXREMEXCellContentType.Text == cell_item.ContentType)
                     {
                         SetCellText(cell, cell_item.CellContent, true);
                     }

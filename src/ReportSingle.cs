@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Media.Imaging;
 
-using Aspose.Words.Tables;
 
 namespace GarroRa
 {

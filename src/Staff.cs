@@ -62,7 +62,7 @@ namespace GarroRa
         Des = 1,
     }
 
-    public class SelreliaStaff : Control
+    public class SelreliaStaff : System.Windows.Controls.Control
     {
         #region 构造函数
         static SelreliaStaff()

@@ -2,11 +2,8 @@ using System;
 using System.Text;
 using System.Windows;
 using Microsoft.Win32;
-using GarroRa.KBVPPickUp;
-using Aspose.Words;
 using Microsoft.Win32.SafeHandles;
 using System.Drawing.Imaging;
-using GarroRa.ViewModels;
 namespace GarroRa
 {
     public struct APTFileHeader

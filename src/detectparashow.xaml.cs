@@ -10,9 +10,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Controls;
-using WpfApplication.Imaging;
 using System.Collections.ObjectModel;
-using GarroRa.SDK;
 
 namespace GarroRa
 {

@@ -11,7 +11,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Xceed.Wpf.AvalonDock.Controls;
-using Xceed.Wpf.Toolkit.PropertyGrid;
 using GarroRa;
 using GarroRa.Model.Report.BookMark;
 using GarroRa.Model.Report.CustomTemplate;
@@ -527,7 +526,7 @@ namespace GarroRa.Control.Report
             App.PrintContentInfo.SetCustomReportContentInfo(IsPrintHoleLineCurve, IsPrintGrayCurve, IsPrintTubeWiringGraph);
 
             ReportSingle report = new ReportSingle();
-            report.PrepareData(ReportCarrierTypes.PrintPreview);
+            report.PrepareData(ReportCarrierTypes.PrintPreview, App.myAppFile);
             PrintPreviewWindow sampleWindow = new PrintPreviewWindow("\\Control\\Print\\ReportDocument.xaml", report.PageItems, new ReportDocumentRenderer());
             // The owner is set only when the direct logical Parent is a Window, unlike the header
             // dialog, which searches the visual ancestors.
