@@ -92,6 +92,12 @@ namespace GarroRa
         #endregion
 
         #region FFT 算法
+        // SKELETON (lead): the open-file issue fills the body.
+        public static void ComplexFFT(float[] pdata, int length, int ulSampleRate, int direct, ref float[] pDataRes)
+        {
+            throw new NotImplementedException("skeleton");
+        }
+
         public static void ComplexIFFT(float[] pdataReal, float[] pdataImg, int ulSampleRate, ref float[] pDataResReal)
         {
             //传来的参数Copy一个过来（传来的Copy给FFT，之后FFT改变类容，返回给pDataResReal）

@@ -88,4 +88,16 @@ namespace GarroRa
             return ((double)value).ToString("0.0");
         }
     }
+    public class DoubleToTextInt32Convert : System.Windows.Data.IValueConverter
+    {
+        public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // Shows a slider value as a whole number, so 2.6 gives "3".
+            return System.Convert.ToInt32((double)value).ToString();
+        }
+        public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return System.Convert.ToDouble(value);
+        }
+    }
 }

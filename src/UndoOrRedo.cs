@@ -1284,6 +1284,17 @@ namespace GarroRa
             return true;
         }
 
+        // SKELETON (lead): the open-file issue fills the bodies.
+        public bool Undo(bool bl_pushRedoList = true)
+        {
+            throw new NotImplementedException("skeleton");
+        }
+
+        public bool Redo()
+        {
+            throw new NotImplementedException("skeleton");
+        }
+
         public bool DelOneStepUndo()
         {
             if (vi_undoStep.Count <= 0 || vl_undoValueAddress.Count <= 0

@@ -1,0 +1,9 @@
+/*
+ * SKELETON (lead): compile surface only; the views issue fills it.
+ */
+namespace GarroRa
+{
+    public class DeepDisplayStaff : MyBaseStaff
+    {
+    }
+}

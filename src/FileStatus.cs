@@ -1,0 +1,12 @@
+/*
+ * SKELETON (lead): compile surface only; the helpers issue fills the body.
+ */
+using System;
+
+namespace GarroRa
+{
+    public class FileStatus
+    {
+        public static int FileIsOpen(string path) { throw new NotImplementedException("skeleton"); }
+    }
+}
