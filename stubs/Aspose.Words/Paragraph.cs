@@ -210,6 +210,18 @@ namespace Aspose.Words
             return f;
         }
 
+        internal bool NameSet { get { return null != _name; } }
+
+        internal bool SizeSet { get { return _size.HasValue; } }
+
+        /// <summary>A copy with the same values set over other run properties.</summary>
+        internal Font WithBase(W.RunProperties baseProps)
+        {
+            Font f = Clone();
+            f.Base = baseProps;
+            return f;
+        }
+
         public string Name
         {
             get
@@ -272,6 +284,20 @@ namespace Aspose.Words
             f._lineSpacing = _lineSpacing;
             f._lineSpacingRule = _lineSpacingRule;
             f._pageBreakBefore = _pageBreakBefore;
+            return f;
+        }
+
+        internal bool AlignmentSet { get { return _alignment.HasValue; } }
+
+        internal bool SpacingSet { get { return _lineSpacing.HasValue || _lineSpacingRule.HasValue; } }
+
+        internal bool PageBreakBeforeSet { get { return _pageBreakBefore.HasValue; } }
+
+        /// <summary>A copy with the same values set over other paragraph properties.</summary>
+        internal ParagraphFormat WithBase(W.ParagraphProperties baseProps)
+        {
+            ParagraphFormat f = Clone();
+            f.Base = baseProps;
             return f;
         }
 

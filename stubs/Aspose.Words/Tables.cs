@@ -274,10 +274,56 @@ namespace Aspose.Words.Tables
 
         public double BottomPadding { get { return _bottom ?? 0; } set { _bottom = value; } }
 
-        internal bool HasWidth { get { return null != _width; } }
-        internal bool HasVerticalAlignment { get { return _valign.HasValue; } }
-        internal bool HasVerticalMerge { get { return _vmerge.HasValue; } }
-        internal bool HasPadding { get { return _left.HasValue || _top.HasValue || _right.HasValue || _bottom.HasValue; } }
+        /// <summary>
+        /// The cell properties to write for a cell spanning <paramref name="span"/> grid columns
+        /// (horizontal merges are written as spans), <paramref name="width"/> points wide or null.
+        /// </summary>
+        internal W.TableCellProperties ToXml(int span, double? width)
+        {
+            W.TableCellProperties tcPr = null == Base ? new W.TableCellProperties() : (W.TableCellProperties)Base.CloneNode(true);
+            if (width.HasValue)
+                tcPr.TableCellWidth = new W.TableCellWidth { Width = Twips(width.Value).ToString(), Type = W.TableWidthUnitValues.Dxa };
+            tcPr.GridSpan = 1 < span ? new W.GridSpan { Val = span } : null;
+            tcPr.HorizontalMerge = null;
+            CellMerge v = VerticalMerge;
+            tcPr.VerticalMerge = CellMerge.None == v ? null
+                : new W.VerticalMerge { Val = CellMerge.First == v ? W.MergedCellValues.Restart : W.MergedCellValues.Continue };
+            if (_borders.IsSet)
+            {
+                bool none = LineStyle.None == _borders.LineStyle;
+                string color = string.Format("{0:X2}{1:X2}{2:X2}", _borders.Color.R, _borders.Color.G, _borders.Color.B);
+                Func<W.BorderType, W.BorderType> border = b =>
+                {
+                    b.Val = none ? W.BorderValues.Nil : W.BorderValues.Single;
+                    if (!none) { b.Size = 4U; b.Space = 0U; b.Color = color; }
+                    return b;
+                };
+                tcPr.TableCellBorders = new W.TableCellBorders(border(new W.TopBorder()), border(new W.LeftBorder()),
+                    border(new W.BottomBorder()), border(new W.RightBorder()));
+            }
+            if (_valign.HasValue)
+            {
+                tcPr.TableCellVerticalAlignment = new W.TableCellVerticalAlignment
+                {
+                    Val = CellVerticalAlignment.Center == _valign.Value ? W.TableVerticalAlignmentValues.Center
+                        : (CellVerticalAlignment.Bottom == _valign.Value ? W.TableVerticalAlignmentValues.Bottom : W.TableVerticalAlignmentValues.Top)
+                };
+            }
+            if (_left.HasValue || _top.HasValue || _right.HasValue || _bottom.HasValue)
+            {
+                tcPr.TableCellMargin = new W.TableCellMargin(
+                    new W.TopMargin { Width = Twips(TopPadding).ToString(), Type = W.TableWidthUnitValues.Dxa },
+                    new W.LeftMargin { Width = Twips(LeftPadding).ToString(), Type = W.TableWidthUnitValues.Dxa },
+                    new W.BottomMargin { Width = Twips(BottomPadding).ToString(), Type = W.TableWidthUnitValues.Dxa },
+                    new W.RightMargin { Width = Twips(RightPadding).ToString(), Type = W.TableWidthUnitValues.Dxa });
+            }
+            return tcPr;
+        }
+
+        internal static int Twips(double points)
+        {
+            return (int)Math.Round(points * 20);
+        }
     }
 
     public class BorderCollection
@@ -370,6 +416,22 @@ namespace Aspose.Words.Tables
             set { _height = value; }
         }
 
-        internal bool IsSet { get { return _rule.HasValue || _height.HasValue; } }
+        /// <summary>The row properties to write: those read, with the height set here laid over them.</summary>
+        internal W.TableRowProperties ToXml()
+        {
+            W.TableRowProperties trPr = null == Base ? new W.TableRowProperties() : (W.TableRowProperties)Base.CloneNode(true);
+            if (_rule.HasValue || _height.HasValue)
+            {
+                trPr.RemoveAllChildren<W.TableRowHeight>();
+                HeightRule rule = HeightRule;
+                trPr.AppendChild(new W.TableRowHeight
+                {
+                    Val = (uint)CellFormat.Twips(Height),
+                    HeightType = HeightRule.Exactly == rule ? W.HeightRuleValues.Exact
+                        : (HeightRule.Auto == rule ? W.HeightRuleValues.Auto : W.HeightRuleValues.AtLeast)
+                });
+            }
+            return trPr.HasChildren ? trPr : null;
+        }
     }
 }
