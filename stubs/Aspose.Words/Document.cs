@@ -341,7 +341,7 @@ namespace Aspose.Words
             foreach (BookmarkStart s in starts)
             {
                 BookmarkEnd e;
-                if (ends.TryGetValue(s._name, out e))
+                if (ends.TryGetValue(s._name, out e) && null == this[s._name])
                     _items.Add(new Bookmark(s, e));
             }
         }

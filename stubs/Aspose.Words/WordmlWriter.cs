@@ -24,6 +24,7 @@ namespace Aspose.Words
         private readonly Document _doc;
         private readonly MainDocumentPart _main;
         private readonly Dictionary<string, int> _bookmarkIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        private readonly HashSet<string> _bookmarksWritten = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private uint _drawingId;
         private PageSetup _pageSetup;
 
@@ -98,6 +99,7 @@ namespace Aspose.Words
             if (null == _main.Document)
             {
                 _main.Document = new W.Document(body);
+                Declare(_main.Document);
             }
             else
             {
@@ -107,6 +109,25 @@ namespace Aspose.Words
                 else { old.InsertBeforeSelf(body); old.Remove(); }
             }
             _main.Document.Save();
+        }
+
+        private static readonly string[] Namespaces =
+        {
+            "w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main",
+            "r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships",
+            "wp", "http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing",
+            "a", "http://schemas.openxmlformats.org/drawingml/2006/main",
+            "pic", "http://schemas.openxmlformats.org/drawingml/2006/picture",
+        };
+
+        /// <summary>Declares the prefixes of what is written once on the part's root.</summary>
+        private static void Declare(OpenXmlElement root)
+        {
+            for (int i = 0; i < Namespaces.Length; i += 2)
+            {
+                if (null == root.LookupNamespace(Namespaces[i]))
+                    root.AddNamespaceDeclaration(Namespaces[i], Namespaces[i + 1]);
+            }
         }
 
         #region styles
@@ -214,6 +235,7 @@ namespace Aspose.Words
             {
                 HeaderPart hp = part as HeaderPart ?? _main.AddNewPart<HeaderPart>();
                 W.Header root = hp.Header ?? new W.Header();
+                Declare(root);
                 root.RemoveAllChildren();
                 WriteBlocks(hf, root, hp);
                 if (!root.HasChildren) root.AppendChild(new W.Paragraph());
@@ -223,6 +245,7 @@ namespace Aspose.Words
             }
             FooterPart fp = part as FooterPart ?? _main.AddNewPart<FooterPart>();
             W.Footer froot = fp.Footer ?? new W.Footer();
+            Declare(froot);
             froot.RemoveAllChildren();
             WriteBlocks(hf, froot, fp);
             if (!froot.HasChildren) froot.AppendChild(new W.Paragraph());
@@ -263,16 +286,20 @@ namespace Aspose.Words
         {
             if (n is Run)
                 return TextRun(((Run)n).Font, ((Run)n)._text);
+            // a name is written once: its first start and the first end after it
             if (n is BookmarkStart)
             {
                 int id;
-                return _bookmarkIds.TryGetValue(((BookmarkStart)n)._name, out id)
-                    ? new W.BookmarkStart { Id = id.ToString(), Name = ((BookmarkStart)n)._name } : null;
+                string name = ((BookmarkStart)n)._name;
+                return _bookmarkIds.TryGetValue(name, out id) && _bookmarksWritten.Add("s" + name)
+                    ? new W.BookmarkStart { Id = id.ToString(), Name = name } : null;
             }
             if (n is BookmarkEnd)
             {
                 int id;
-                return _bookmarkIds.TryGetValue(((BookmarkEnd)n)._name, out id) ? new W.BookmarkEnd { Id = id.ToString() } : null;
+                string name = ((BookmarkEnd)n)._name;
+                return _bookmarkIds.TryGetValue(name, out id) && _bookmarksWritten.Contains("s" + name) && _bookmarksWritten.Add("e" + name)
+                    ? new W.BookmarkEnd { Id = id.ToString() } : null;
             }
             if (n is FieldNode)
             {
