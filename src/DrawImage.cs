@@ -255,7 +255,7 @@ namespace GarroRa
             }
 
             WriteableBitmap writerBitmap = CreateWriteableBitmap(ImgWidth, ImgHeigth, DPIX, DPIY);
-            float realvalue = (deepcount + startIndex - 1) * fstep;
+            float realvalue = (deepcount - 1) * fstep;
             float fRatio = MyMath.Equal(realvalue, 0) ? 1 : ImgHeigth * 1.0f / realvalue;
 
             double ratio = App.DisplaySetting.MaxRadiu * 1.0 / picDrawWidth;
@@ -361,7 +361,7 @@ namespace GarroRa
                     // 绘制孔壁轨迹图
                     if (App.PrintContentInfo.IsCurveBottom)
                     {
-                        string strrealvalue = holelinelst[linecnt - 1].DeepValue.ToString("0.00");
+                        string strrealvalue = holelinelst[Math.Min(startIndex + linecnt, holelinelst.Count) - 1].DeepValue.ToString("0.00");
                         System.Drawing.Font font = new System.Drawing.Font("SimSun", 9); // SimSun 改善 指定字体在绘制时的显示效果
                         backBufferGraphics.DrawString(strrealvalue, font, System.Drawing.Brushes.Black, ptlst[linecnt - 1]);
                     }
@@ -1072,7 +1072,7 @@ namespace GarroRa
         private static WriteableBitmap DrawLeftRulerBase(int startDeepIndex, int Realdeepcount, double dstep, float fBigScale, int bigCell, int bigHPixel,
             int ImgWidth, int ImgHeigth, int DPIX = Resolution, int DPIY = Resolution)
         {
-            float realvalue = (float)((Realdeepcount - 1) * dstep);
+            float realvalue = (float)((startDeepIndex + Realdeepcount - 1) * dstep); // 与刻度值同为绝对深度
             float smallHPixel = (int)(bigHPixel * 0.2f + 0.5f);
             // 防止CELL出界
             float fValue = (float)((startDeepIndex + Realdeepcount - 1) * dstep);

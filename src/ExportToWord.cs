@@ -470,10 +470,10 @@ namespace GarroRa{
             // settings hold ten times the centimetre value.
             builder.PageSetup.PaperSize = Aspose.Words.PaperSize.A4;
 
-            builder.PageSetup.TopMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.TopMargin / 10);
-            builder.PageSetup.LeftMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.LeftMargin / 10);
-            builder.PageSetup.BottomMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.BottomMargin / 10);
-            builder.PageSetup.RightMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.RightMargin / 10);
+            builder.PageSetup.TopMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.TopMargin / 10.0);
+            builder.PageSetup.LeftMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.LeftMargin / 10.0);
+            builder.PageSetup.BottomMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.BottomMargin / 10.0);
+            builder.PageSetup.RightMargin = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.RightMargin / 10.0);
 
             builder.PageSetup.FooterDistance = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.FooterDistance / 10);
             builder.PageSetup.HeaderDistance = PrintPageInfo.CentimetersToPoints(App.PrintPageInfo.HeaderDistance / 10);

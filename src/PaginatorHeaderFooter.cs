@@ -54,7 +54,7 @@ namespace GarroRa
             DrawingVisual drawingVisual = new DrawingVisual();
             using (DrawingContext ctx = drawingVisual.RenderOpen())
             {
-                double dY = page.Size.Height - MyHelper.ScaleUIPixel(PrintPageInfo.MillimetersToPixels(App.PrintPageInfo.HeaderDistance));
+                double dY = page.Size.Height - MyHelper.ScaleUIPixel(PrintPageInfo.MillimetersToPixels(App.PrintPageInfo.FooterDistance));
                 double dOldY = dY;
                 if (App.PrintPageInfo.IsPrintNumber)//页脚绘制页码
                 {

@@ -9,9 +9,10 @@ namespace GarroRa
     public class PrintContentInfo : INotifyPropertyChanged
     {
         /// <summary>
-        /// 报表样式（StyleIndex 的取值）
+        /// 报表样式（StyleIndex 的取值，DrawImage.CalcUnitCount 按它定每页图的深度范围，RulerScaleIndex 无比例尺时）：
+        /// LIST10 = 0 导出范围全部绘在一页（缺省值，自定义报告也置 0）；LIST20 = 1 每页 20m；其余值每页 30m
         /// </summary>
-        public enum PageStyle { LIST10, LIST20 }
+        public enum PageStyle { LIST10 = 0, LIST20 = 1 }
 
        
         public PrintContentInfo()
@@ -24,6 +25,7 @@ namespace GarroRa
 
         public PrintContentInfo(PrintContentInfo printcontents)
         {
+            _headerInfolst = new GridCellInfo[MaxTableHeaderCount];
             _grayClarity = printcontents.GrayClarity;
             if (printcontents.HeaderInfolst != null && _headerInfolst != null)
             {

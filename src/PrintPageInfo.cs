@@ -389,7 +389,7 @@ namespace GarroRa
             }
             else if (this._pageNumType == 3)
             {
-                return String.Format("第{0:N}页", nPageNum);
+                return String.Format("第{0}页", nPageNum);
             }
             else if (this._pageNumType == 4)
             {

@@ -245,8 +245,8 @@ namespace GarroRa
             {
                 //根据页面最大行数 与 剩余数据行 比较，确定 一页至多能放几行表数据
                 int needRowsNumForPage = Math.Min(totalRows - dataStartIndex + 2, maxRows);
-                //去掉标题行后的行数
-                int needRowsForData = (needRowsNumForPage - 1);
+                //去掉标题行和表头行后的行数
+                int needRowsForData = (needRowsNumForPage - 2);
                 //每行5列
                 int needRowsForTube = 5;
                 var pageItem = new ReportPageItem(needRowsNumForPage, needRowsForTube,
@@ -364,7 +364,7 @@ namespace GarroRa
             int MaxRows = App.PrintPageInfo.MaxTableRowsNum;
             string[] arr = { "X", "X'", "Y", "Y'" };
             int nxyNum = Math.Min(MaxGraphKinds - 1, _appFileTmp.ProfileCount);
-            int curveDataCount = _nTailIndex - _nHeadIndex + 1;
+            int curveDataCount = _nTailIndex + 1; //导出范围的结束索引（不含），与 nDataCounted 同为绝对索引
             int nDrawHeaderRowsNum = _nParaRowsNum + 2;
             if (App.PrintContentInfo.IsPrintHeader)
             {
@@ -563,7 +563,7 @@ namespace GarroRa
             int MaxRows = App.PrintPageInfo.MaxTableRowsNum;
             string[] arr = { "X", "X'", "Y", "Y'" };
             int nxyNum = Math.Min(MaxGraphKinds - 1, _appFileTmp.ProfileCount);
-            int curveDataCount = _nTailIndex - _nHeadIndex + 1;
+            int curveDataCount = _nTailIndex + 1; //导出范围的结束索引（不含），与 nDataCounted 同为绝对索引
 
             for (int nDataCounted = _nHeadIndex; nDataCounted < curveDataCount; )
             {
