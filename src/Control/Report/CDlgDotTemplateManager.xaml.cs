@@ -56,6 +56,13 @@ namespace GarroRa.Control.Report
             DialogResult = false;
         }
 
+        //选中模板时表头载入了 App.PrintContentInfo，关闭时还原（同导入对话框）
+        protected override void OnClosed(EventArgs e)
+        {
+            TemplateInfoPage.RestorePrintContent();
+            base.OnClosed(e);
+        }
+
         private void OnDel(object sender, RoutedEventArgs e)
         {
             if (null == _lstDotTemplateInfo || 0 >= _lstDotTemplateInfo.Count)
