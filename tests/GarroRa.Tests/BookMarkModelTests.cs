@@ -10,25 +10,22 @@ namespace GarroRa.Tests
     // custom report's XML, and ExportCustomReport reads it back and groups it into blocks.
     public class BookMarkModelTests
     {
+        // (the plain, _R, _DM and line names are read from a template in ReportTemplateTests)
         [Theory]
-        [InlineData("IXREMEX_T_HoleNo", true, "HoleNo", BookMarkItem.eValueLocation.RightOfLabelCell, BookMarkItem.eValueType.Normal_Text)]
-        [InlineData("IXREMEX_T_HoleNo_R", true, "HoleNo", BookMarkItem.eValueLocation.RightCellOfLabelCell, BookMarkItem.eValueType.Normal_Text)]
-        [InlineData("IXREMEX_T_HoleNo_D", true, "HoleNo", BookMarkItem.eValueLocation.DownCellOfLabelCell, BookMarkItem.eValueType.Normal_Text)]
-        [InlineData("IXREMEX_T_No_DM", true, "No", BookMarkItem.eValueLocation.DownCellOfLabelCell, BookMarkItem.eValueType.MultiHole_Text)]
-        [InlineData("IXREMEX_P_ProjectName", false, "ProjectName", BookMarkItem.eValueLocation.RightOfLabel, BookMarkItem.eValueType.Normal_Text)]
+        [InlineData("IXREMEX_T_HoleNo_D", true, "HoleNo", BookMarkItem.eValueLocation.DownCellOfLabelCell)]
         // a table bookmark outside a cell, a line bookmark inside a cell and a foreign bookmark are not read
-        [InlineData("IXREMEX_T_HoleNo", false, "", BookMarkItem.eValueLocation.RightOfLabel, BookMarkItem.eValueType.Normal_Text)]
-        [InlineData("IXREMEX_P_ProjectName", true, "", BookMarkItem.eValueLocation.RightOfLabel, BookMarkItem.eValueType.Normal_Text)]
-        [InlineData("_GoBack", false, "", BookMarkItem.eValueLocation.RightOfLabel, BookMarkItem.eValueType.Normal_Text)]
+        [InlineData("IXREMEX_T_HoleNo", false, "", BookMarkItem.eValueLocation.RightOfLabel)]
+        [InlineData("IXREMEX_P_ProjectName", true, "", BookMarkItem.eValueLocation.RightOfLabel)]
+        [InlineData("_GoBack", false, "", BookMarkItem.eValueLocation.RightOfLabel)]
         public void BookmarkNameGivesParameterAndValuePlace(string name, bool inCell, string inner,
-            BookMarkItem.eValueLocation location, BookMarkItem.eValueType type)
+            BookMarkItem.eValueLocation location)
         {
             BookMarkItem item = new BookMarkItem(name, inCell);
 
             Assert.Equal(name, item.BookMark);
             Assert.Equal(inner, item.InnerParaName);
             Assert.Equal(location, item.ValueLocation);
-            Assert.Equal(type, item.ValueType);
+            Assert.Equal(BookMarkItem.eValueType.Normal_Text, item.ValueType);
         }
 
         [Fact]
