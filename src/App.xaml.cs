@@ -301,7 +301,7 @@ namespace GarroRa
         /// <summary>
         /// 有修改选中保存对话框，否则选中否
         /// </summary>
-        private void HandleFileModified()
+        internal void HandleFileModified()
         {
             if (0 >= UndoOrRedo.vi_undoStep.Count)
             {
