@@ -55,7 +55,7 @@ namespace GarroRa
             get { return _testStandards; }
         }
 
-        private static int _nDictionaryCount = 9;   // 语言Xaml的资源词典RsmView.Xaml前面的个数
+        private static int _nDictionaryCount = 0;   // 语言Xaml的资源词典前面的个数（App.xaml 不合并词典，InitializeTheme 再加上3个主题词典）
         private static ELanguage _language = ELanguage.Chinese;
 
         public static ELanguage AppLanguage
@@ -69,7 +69,6 @@ namespace GarroRa
 
         public App()
         {
-            this.Startup += new System.Windows.StartupEventHandler(this.Application_Startup);
             this.DispatcherUnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(this.App_DispatcherUnhandledException);
         }
 
