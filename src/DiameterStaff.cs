@@ -194,11 +194,13 @@ namespace GarroRa
             ndisY = this.ActualHeight / _actualHeight;
             // Distance divided by 1000 is the tolerance, and an entry matches when its depth lies
             // within it of the clicked depth. For example, a click at Y 75 with _pixelRadioY 30
-            // and no resize gives depth 2.5.
+            // and no resize gives 2.5 below the export start; the start entry's depth is added.
             float halfStep = App.myAppFile.Experimentpara.Distance / 1000f;
 
             //calulate deep
-            float deep = Convert.ToSingle(mousePoint.Y / (_pixelRadioY / ndisY));
+            int nStart, nEnd;
+            App.myAppFile.GetExportDepthRange(out nStart, out nEnd);
+            float deep = Convert.ToSingle(mousePoint.Y / (_pixelRadioY / ndisY)) + App.myAppFile.EccentricityLst[nStart].DeepValue;
 
             //gain eccData
             EccentricityData selEccdata = App.myAppFile.EccentricityLst.Find(delegate(EccentricityData eccData) { return Math.Abs(eccData.DeepValue - deep) < halfStep; });

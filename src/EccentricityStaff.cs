@@ -209,8 +209,11 @@ namespace GarroRa
             // first matching row in list order wins.
             float fHalfStep = App.myAppFile.Experimentpara.Distance/ 1000.0f;
             // The clicked Y is multiplied by depth per pixel and divided by the height ratio. For
-            // example, pixelRadioY 0.02, Y 250 and an unchanged height give a depth of 5.0.
-            float fDeep = Convert.ToSingle(inPoint.Y * (pixelRadioY / scaleY));
+            // example, pixelRadioY 0.02, Y 250 and an unchanged height give 5.0 below the export
+            // start, to which the start row's depth is added.
+            int nExpStartPos, nExpEndPos;
+            App.myAppFile.GetExportDepthRange(out nExpStartPos, out nExpEndPos);
+            float fDeep = Convert.ToSingle(inPoint.Y * (pixelRadioY / scaleY)) + App.myAppFile.EccentricityLst[nExpStartPos].DeepValue;
             EccentricityData tempData = App.myAppFile.EccentricityLst.Find(delegate(EccentricityData eccData) { return Math.Abs(eccData.DeepValue - fDeep) < fHalfStep; });
             if(tempData!=null)
             {

@@ -20,7 +20,7 @@ namespace GarroRa
         {
             InitializeComponent();
 
-            _ExpNode = new CExpNode();
+            _ExpNode = new CExpNode() { StartI = App.DisplaySetting.ExpamplifyST, Exp = Math.Max(1, App.DisplaySetting.ExpamlifyValue) };
             this.DataContext = _ExpNode;
 
             ExpAmplifyStartTBk = App.DisplaySetting.ExpamplifyST;

@@ -172,9 +172,9 @@ namespace GarroRa
                 }
                 // -1 matches no position, so every visible table scrolls.
                 ScrollListView((double)curSelectedIndex, -1);
-                // The value stored here is the decremented table row (4 in the example), not the
-                // absolute plot index.
-                App.myAppFile.SelectedIndex = curSelectedIndex;
+                // The value stored is the absolute plot index (105 in the example), as
+                // OnMySelectItemChanged stores it.
+                App.myAppFile.SelectedIndex = (int)e.NewValue;
             }
             e.Handled = true;
             // Focus goes back to the plot that raised the event.

@@ -267,7 +267,7 @@ namespace GarroRa
             {
                 if (_bitmapPixelY != 0 && _bitmapPixelX != 0)
                 {
-                    int CurNDeepBase0 = (int)(Convert.ToSingle(pt.Y / _bitmapPixelY * _deeppixelratio + this.StartDeepValue) * 1000 / HoleDeepStep + 0.5) + beginDeepIndex;
+                    int CurNDeepBase0 = (int)(Convert.ToSingle(pt.Y / _bitmapPixelY * _deeppixelratio + this.StartDeepValue) * 1000 / HoleDeepStep + 0.5);
 
                     _isleftpressed = true;
 

@@ -153,7 +153,8 @@ namespace GarroRa
                 txtMudV.Text = _mudSpeedBK.ToString();
                 txtSpeed.Text = txtAirV.Text;
             }
-            HandleAdjustSpeed();
+            else
+                HandleAdjustSpeed();
 
         }
 
