@@ -443,6 +443,15 @@ namespace GarroRa
 
             if (iType == 1 || iType == 2)
             {
+                // The plots' depth span (m), depth step (mm) and radius range follow the open file.
+                int exportShallow, exportDynamic;
+                App.myAppFile.GetExportDepthRange(out exportShallow, out exportDynamic);
+                foreach (HoleLineStaff staff in new HoleLineStaff[] { holelinepic1.holelinestaff1, holelinepic2.holelinestaff1 })
+                {
+                    staff.HoleDeep = (exportDynamic - exportShallow) * App.myAppFile.ShiftStep;
+                    staff.HoleDeepStep = App.myAppFile.ShiftStep * 1000;
+                    staff.RadiuValue = App.DisplaySetting.MaxRadiu;
+                }
                 //未知原因，为了更新孔状图和信号图，必须设定为-1，再设定为某个值，才进行刷新信号图和孔状位置
                 holelinepic1.holelinestaff1.SelectedIndex = -1;
                 holelinepic1.holelinestaff1.SelectedIndex = App.myAppFile.SelectedIndex;
