@@ -43,6 +43,7 @@ namespace GarroRa
             menuCurveSmooth.IsChecked = App.WaveHandleHelper.IsSmooth;
             menuTJoinA.IsChecked = App.WaveHandleHelper.IsTJoinA;
             menuWaveMagnify.IsChecked = App.WaveHandleHelper.IsEnableManigy;
+            ShowViewMode();
             ContentRendered += (s, e) => MyHelper.GetScreenScaleRate();
         }
 
@@ -63,17 +64,32 @@ namespace GarroRa
                 gridPicStaff.HandleOpenFile();
             }
             gridPicStaff.UpdateView(2);
+            deepPicStaff.UpdateView();
+
+            // 偏心度与孔径曲线的深度范围随截取范围
+            int head, tail;
+            App.myAppFile.GetExportDepthRange(out head, out tail);
+            eccentricityControl.ecctriStaff.HoleDeep = (tail - head) * App.myAppFile.ShiftStep;
+            diameterControl.diaStaff.HoleDeep = (tail - head) * App.myAppFile.ShiftStep;
+            eccentricityControl.SetSelectIndex(App.myAppFile.SelectedIndex);
+            diameterControl.SetSelectIndex(App.myAppFile.SelectedIndex);
             eccentricityControl.UpdateView();
             diameterControl.UpdateView();
         }
 
+        /// <summary>
+        /// 显示刻度比例（0~10）作用于波列图的幅值范围（GainArea，同为0~10）
+        /// </summary>
         public void ChangeRulerScale()
         {
+            App.DisplaySetting.GainArea = App.WaveHandleHelper.DisplayRulerScale;
+            UpdateView(2);
         }
 
         public void SwitchProfilePic(int index)
         {
             gridPicStaff.SwicthGrid(index);
+            deepPicStaff.UpdateView();
         }
 
         /// <summary>
@@ -217,6 +233,7 @@ namespace GarroRa
             App.PrintContentInfo.UpdateHeaderListValue(App.myAppFile);
 
             gridPicStaff.HandleOpenFile();
+            deepPicStaff.HandleOpenFile();
             UpdateView(2);
             UpdateLeftSide(2);
             statusFile.Content = path;
@@ -274,13 +291,20 @@ namespace GarroRa
         private void SwitchViewMode()
         {
             App.DisplaySetting.DeepShowMode = App.DisplaySetting.DeepShowMode == DeepWaveShowMode.GridMode ? DeepWaveShowMode.WaveMode : DeepWaveShowMode.GridMode;
+            ShowViewMode();
+            UpdateView(2);
+        }
+
+        private void ShowViewMode()
+        {
             bool bWave = App.DisplaySetting.DeepShowMode == DeepWaveShowMode.WaveMode;
             gridPicStaff.Visibility = ToVisibility(!bWave);
-            waveView.Visibility = ToVisibility(bWave);
+            deepPicStaff.Visibility = ToVisibility(bWave);
         }
 
         private void Show3D()
         {
+            ShowDialog(new View._3D.Hole3DWindow());
         }
 
         #endregion
