@@ -92,10 +92,35 @@ namespace GarroRa
         #endregion
 
         #region FFT 算法
-        // SKELETON (lead): the open-file issue fills the body.
+        /// <summary>
+        /// 正变换：取pdata的前length个点（不足补0）做ulSampleRate点FFT（点数不是2的幂时取更大的2的幂）。
+        /// direct为1时pDataRes为幅值谱（点数个）；否则pDataRes为复数谱，前一半为实部、后一半为虚部，
+        /// 两半分别交给ComplexIFFT即可还原信号
+        /// </summary>
         public static void ComplexFFT(float[] pdata, int length, int ulSampleRate, int direct, ref float[] pDataRes)
         {
-            throw new NotImplementedException("skeleton");
+            if (pdata == null || length <= 0 || ulSampleRate <= 0)
+                return;
+            int n = 1;
+            while (n < ulSampleRate)
+                n *= 2;
+            float[] xreal = new float[n];
+            float[] ximag = new float[n];
+            Array.Copy(pdata, xreal, Math.Min(Math.Min(length, pdata.Length), n));
+            FFT(xreal, ximag, n);
+
+            if (direct == 1)
+            {
+                pDataRes = new float[n];
+                for (int i = 0; i < n; i++)
+                    pDataRes[i] = (float)Math.Sqrt(xreal[i] * xreal[i] + ximag[i] * ximag[i]);
+            }
+            else
+            {
+                pDataRes = new float[2 * n];
+                Array.Copy(xreal, 0, pDataRes, 0, n);
+                Array.Copy(ximag, 0, pDataRes, n, n);
+            }
         }
 
         public static void ComplexIFFT(float[] pdataReal, float[] pdataImg, int ulSampleRate, ref float[] pDataResReal)

@@ -81,14 +81,25 @@ namespace GarroRa
         //写入参数到字节数组
         public int GetBytes(ref byte[] bytes)
         {
-            if (Buffer.ByteLength(bytes) < _segmentlength) return 0;
-            Array.Clear(bytes, 0, _segmentlength);
+            if (Buffer.ByteLength(bytes) < _segmentlength + 70) return 0;
+            Array.Clear(bytes, 0, _segmentlength + 70);
             MyBitConvert.SingleInBytes(_holedeep, bytes, 0);
             MyBitConvert.Int32InBytes(_holediameter, bytes, 4);
             MyBitConvert.SingleInBytes(_orgdeep, bytes, 8);
             MyBitConvert.SingleInBytes(_elevation, bytes, 12);
             bytes[16] = _pipenum;
             MyBitConvert.SingleInBytes(_distance, bytes, 17);
+            MyBitConvert.Int32InBytes(_deviateangle, bytes, 21);
+            bytes[25] = _collectmode;
+            bytes[26] = _isfilter;
+            MyBitConvert.SingleInBytes(_recoupslop, bytes, 27);
+            bytes[31] = _isenhancewave;
+            bytes[32] = _adjustformat;
+            MyBitConvert.SingleInBytes(_amplitudepara, bytes, 33);
+            MyBitConvert.SingleInBytes(_variance, bytes, 37);
+            MyBitConvert.SingleInBytes(_basicfrq, bytes, 41);
+            MyBitConvert.Int32InBytes(_beginpos, bytes, 45);
+            bytes[49] = _fwformat;
             if (_teststandard != null)
             {
                 Encoding.UTF8.GetBytes(_teststandard, 0, _teststandard.Length, bytes, 50);

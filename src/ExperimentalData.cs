@@ -347,9 +347,9 @@ namespace GarroRa
                     // Only neighbours whose numbers differ by more than one are filled.
                     if (Math.Abs(DataEleLst[i].Number - DataEleLst[i + 1].Number) > 1)
                     {
-                        int insertedNum = MakeDataEleSeriesUnit(DataEleLst, deepstep, preDeepNum, nextDeepNum, i );
-                        // The list grew, so datacount and i are advanced by the returned gap size
-                        // to move past what was inserted.
+                        int insertedNum = MakeDataEleSeriesUnit(DataEleLst, deepstep, preDeepNum, nextDeepNum, i + 1);
+                        // The list grew, so datacount and i are advanced by the number inserted
+                        // to move past it.
                         datacount = datacount + insertedNum;
                         i = i + insertedNum;
                     }
@@ -382,7 +382,7 @@ namespace GarroRa
                     {
                         preDeepNum = DataEleLst[datacount - 1].Number;
                         nextDeepNum = -1;
-                        MakeDataEleSeriesUnit(DataEleLst, deepstep, preDeepNum, nextDeepNum, datacount - 1);
+                        MakeDataEleSeriesUnit(DataEleLst, deepstep, preDeepNum, nextDeepNum, datacount);
                     }
                 }
             }
@@ -400,6 +400,7 @@ namespace GarroRa
         private int MakeDataEleSeriesUnit(List<DataElement> DataEleLst, float deepstep, Int32 preDeepNum, Int32 nextDeepNum, Int32 nextpos_zero)
         {
             float addheight = 0.0f;
+            Int32 firstpos = nextpos_zero;
             // Gap between the two numbers; only a gap above 1 produces elements, otherwise 0 is
             // returned and nothing is inserted.
             Int32 interval = Math.Abs(preDeepNum - nextDeepNum);
@@ -467,8 +468,8 @@ namespace GarroRa
                     DataEleLst.Insert(nextpos_zero, de);
                     nextpos_zero++;
                 }
-                // Returns the full gap size even when the loop stopped early.
-                return interval;
+                // Returns the number of elements inserted.
+                return nextpos_zero - firstpos;
             }
             return 0;
         }

@@ -782,10 +782,10 @@ namespace GarroRa
             int c1 = 0, c2 = 0;
             for (int i = 0; i < nMax; i++)
             {
-                if (DataElementLst[i].IsVaild && DataElementLst[i].pDatas != null)
+                if (i < dataElementLstLength && DataElementLst[i].IsVaild && DataElementLst[i].pDatas != null)
                     ++c1;
 
-                if (HoleLineLst[i].IsVaild)
+                if (i < holeLineLstLength && HoleLineLst[i].IsVaild)
                     ++c2;
             }
             if (c1 > 0 && c2 > 0)
@@ -876,11 +876,11 @@ namespace GarroRa
         {
             if (_dataelementlst != null && _dataelementlst.Count > 0)
                 _dataelementlst.Sort(new Comparison<DataElement>((lv, rv) => 
-                { return lv.DeepValue < rv.DeepValue && IsASC ? -1 : 1; }));
+                { return IsASC ? lv.DeepValue.CompareTo(rv.DeepValue) : rv.DeepValue.CompareTo(lv.DeepValue); }));
                
             if (_holelinelst != null && _holelinelst.Count > 0)
                 _holelinelst.Sort(new Comparison<HoleLineData>((lv, rv) =>
-                { return lv.DeepValue < rv.DeepValue && IsASC ? -1 : 1; }));
+                { return IsASC ? lv.DeepValue.CompareTo(rv.DeepValue) : rv.DeepValue.CompareTo(lv.DeepValue); }));
         }
 
         public void Guanxie(int beginI, int endI)
@@ -907,7 +907,7 @@ namespace GarroRa
             if (endI == HoleLineLst.Count - 1)
                 return;
 
-            float ss = rate * (HoleLineLst[endI].HoleLineM - endV);
+            float ss = rate * (endD - beginD);
             for (int i = endI; i < HoleLineLst.Count; ++i)
                 HoleLineLst[i].HoleLineM += ss;
         }
@@ -970,7 +970,7 @@ namespace GarroRa
             }
 
             fspeed /= depth;
-            if (fSpeed != 0)
+            if (fSpeed != 0 && depth > 0)
                 GrayStartT *= fspeed / fSpeed;
             _fMaxRadius = maxRadius;
             return maxRadius;

@@ -795,7 +795,7 @@ namespace GarroRa
             {
                 vi_undoValue.Add((Int32)value);
             }
-            else if (type == Type.GetType("System.Int16"))
+            else if (type == Type.GetType("System.UInt16"))
             {
                 vus_undoValue.Add((UInt16)value);
             }
@@ -1143,7 +1143,7 @@ namespace GarroRa
                 info.SetValue(target, vi_undoValue[lenI], null);
                 vi_undoValue.RemoveAt(lenI);
             }
-            else if (type == Type.GetType("System.Int16"))
+            else if (type == Type.GetType("System.UInt16"))
             {
                 vl_undoValueAddress.RemoveAt(address);
                 if (bl_pushRedoList)
@@ -1239,7 +1239,7 @@ namespace GarroRa
                 info.SetValue(target, vi_redoValue[lenI], null);
                 vi_redoValue.RemoveAt(lenI);
             }
-            else if (type == Type.GetType("System.Int16"))
+            else if (type == Type.GetType("System.UInt16"))
             {
                 vl_redoValueAddress.RemoveAt(address);
                 if (bl_pushUndoList)
@@ -1284,15 +1284,173 @@ namespace GarroRa
             return true;
         }
 
-        // SKELETON (lead): the open-file issue fills the bodies.
+        /// <summary>
+        /// 撤销一步：从最后一项起逐项恢复（属性经UndoProperty，DataElement、ProfileDataCollections、HoleLineData经快照），
+        /// bl_pushRedoList为true时把恢复前的当前值压入重做栈，为false时这一步直接丢弃
+        /// </summary>
         public bool Undo(bool bl_pushRedoList = true)
         {
-            throw new NotImplementedException("skeleton");
+            if (vi_undoStep.Count <= 0)
+                return false;
+            int lenStep = vi_undoStep.Count - 1;
+            int iStep = vi_undoStep[lenStep];
+            vi_undoStep.RemoveAt(lenStep);
+            for (int i = 0; i < iStep; i++)
+            {
+                int last = vs_undoValueType.Count - 1;
+                Type type = vs_undoValueType[last];
+                string name = v_undoPropertyName[last];
+                object target = vl_undoValueAddress[last];
+                if (!string.IsNullOrEmpty(name))
+                {
+                    if (!UndoProperty(last, name, bl_pushRedoList))
+                    {
+                        PromptUndoError();
+                        UndoClearAll();
+                        return false;
+                    }
+                }
+                else if (type == Type.GetType("GarroRa.DataElement"))
+                {
+                    vl_undoValueAddress.RemoveAt(last);
+                    int lenV = v_undoDataEle.Count - 1;
+                    if (bl_pushRedoList)
+                    {
+                        vl_redoValueAddress.Add(target);
+                        v_redoDataEle.Add(((DataElement)target).CloneTo());
+                    }
+                    ((DataElement)target).Copy(v_undoDataEle[lenV]);
+                    v_undoDataEle[lenV].Clear();
+                    v_undoDataEle.RemoveAt(lenV);
+                }
+                else if (type == Type.GetType("GarroRa.ProfileDataCollections"))
+                {
+                    vl_undoValueAddress.RemoveAt(last);
+                    int lenV = v_undoProfileData.Count - 1;
+                    if (bl_pushRedoList)
+                    {
+                        vl_redoValueAddress.Add(target);
+                        v_redoProfileData.Add(((ProfileDataCollections)target).CloneTo());
+                    }
+                    ((ProfileDataCollections)target).Copy(v_undoProfileData[lenV]);
+                    v_undoProfileData[lenV].Clear(true);
+                    v_undoProfileData.RemoveAt(lenV);
+                }
+                else if (type == Type.GetType("GarroRa.HoleLineData"))
+                {
+                    vl_undoValueAddress.RemoveAt(last);
+                    int lenV = v_undoHoleLine.Count - 1;
+                    if (bl_pushRedoList)
+                    {
+                        vl_redoValueAddress.Add(target);
+                        v_redoHoleLine.Add(((HoleLineData)target).CloneTo());
+                    }
+                    CopyHoleLine((HoleLineData)target, v_undoHoleLine[lenV]);
+                    v_undoHoleLine.RemoveAt(lenV);
+                }
+                else
+                {
+                    //指针方式入栈的值没有调用者，不能恢复
+                    PromptUndoError();
+                    UndoClearAll();
+                    return false;
+                }
+                if (bl_pushRedoList && string.IsNullOrEmpty(name))
+                {
+                    vs_redoValueType.Add(type);
+                    v_redoPropertyName.Add(null);
+                }
+                vs_undoValueType.RemoveAt(last);
+                v_undoPropertyName.RemoveAt(last);
+            }
+            if (bl_pushRedoList)
+                _vi_redostep.Add(iStep);
+            return true;
         }
 
+        /// <summary>
+        /// 重做一步：与Undo相反，恢复前的当前值压回撤销栈
+        /// </summary>
         public bool Redo()
         {
-            throw new NotImplementedException("skeleton");
+            if (vi_redoStep.Count <= 0)
+                return false;
+            int lenStep = vi_redoStep.Count - 1;
+            int iStep = vi_redoStep[lenStep];
+            _vi_redostep.RemoveAt(lenStep);
+            for (int i = 0; i < iStep; i++)
+            {
+                int last = vs_redoValueType.Count - 1;
+                Type type = vs_redoValueType[last];
+                string name = v_redoPropertyName[last];
+                object target = vl_redoValueAddress[last];
+                if (!string.IsNullOrEmpty(name))
+                {
+                    if (!RedoProperty(last, name))
+                    {
+                        PromptRedoError();
+                        RedoClearAll();
+                        return false;
+                    }
+                }
+                else if (type == Type.GetType("GarroRa.DataElement"))
+                {
+                    vl_redoValueAddress.RemoveAt(last);
+                    int lenV = v_redoDataEle.Count - 1;
+                    vl_undoValueAddress.Add(target);
+                    v_undoDataEle.Add(((DataElement)target).CloneTo());
+                    ((DataElement)target).Copy(v_redoDataEle[lenV]);
+                    v_redoDataEle[lenV].Clear();
+                    v_redoDataEle.RemoveAt(lenV);
+                }
+                else if (type == Type.GetType("GarroRa.ProfileDataCollections"))
+                {
+                    vl_redoValueAddress.RemoveAt(last);
+                    int lenV = v_redoProfileData.Count - 1;
+                    vl_undoValueAddress.Add(target);
+                    v_undoProfileData.Add(((ProfileDataCollections)target).CloneTo());
+                    ((ProfileDataCollections)target).Copy(v_redoProfileData[lenV]);
+                    v_redoProfileData[lenV].Clear(true);
+                    v_redoProfileData.RemoveAt(lenV);
+                }
+                else if (type == Type.GetType("GarroRa.HoleLineData"))
+                {
+                    vl_redoValueAddress.RemoveAt(last);
+                    int lenV = v_redoHoleLine.Count - 1;
+                    vl_undoValueAddress.Add(target);
+                    v_undoHoleLine.Add(((HoleLineData)target).CloneTo());
+                    CopyHoleLine((HoleLineData)target, v_redoHoleLine[lenV]);
+                    v_redoHoleLine.RemoveAt(lenV);
+                }
+                else
+                {
+                    PromptRedoError();
+                    RedoClearAll();
+                    return false;
+                }
+                if (string.IsNullOrEmpty(name))
+                {
+                    vs_undoValueType.Add(type);
+                    v_undoPropertyName.Add(null);
+                }
+                vs_redoValueType.RemoveAt(last);
+                v_redoPropertyName.RemoveAt(last);
+            }
+            vi_undoStep.Add(iStep);
+            return true;
+        }
+
+        private void CopyHoleLine(HoleLineData des, HoleLineData src)
+        {
+            des.DeepValue = src.DeepValue;
+            des.Num = src.Num;
+            des.IsVaild = src.IsVaild;
+            des.HolelineT = src.HolelineT;
+            des.HoleLineTA = src.HoleLineTA;
+            des.HoleLineM = src.HoleLineM;
+            des.MudVoiceSpeed = src.MudVoiceSpeed;
+            des.TestTimeSpan = src.TestTimeSpan;
+            des.Amplitude = src.Amplitude;
         }
 
         public bool DelOneStepUndo()
@@ -1317,7 +1475,7 @@ namespace GarroRa
                 vs_undoValueType.RemoveAt(lenUStep);
 
                 lenUStep = vl_undoValueAddress.Count - 1;
-                if (string.IsNullOrEmpty(v_undoPropertyName[lenUStep]))
+                if (!string.IsNullOrEmpty(v_undoPropertyName[lenUStep]))
                 {
                     if (!EraseUndoProperty(lenUStep, v_undoPropertyName[lenUStep]))
                     {
@@ -1338,7 +1496,7 @@ namespace GarroRa
                     int lenUValue = vi_undoValue.Count - 1;
                     vi_undoValue.RemoveAt(lenUValue);
                 }
-                else if (type == Type.GetType("System.Int16"))
+                else if (type == Type.GetType("System.UInt16"))
                 {
                     vl_undoValueAddress.RemoveAt(lenUStep);
                     int lenUValue = vus_undoValue.Count - 1;
@@ -1421,7 +1579,7 @@ namespace GarroRa
                 vi_v = address;
                 vi_redoValue.RemoveAt(address);
             }
-            else if (type == Type.GetType("System.Int16"))
+            else if (type == Type.GetType("System.UInt16"))
             {
                 vl_redoValueAddress.RemoveAt(address);
                 vus_v = address;
@@ -1465,7 +1623,7 @@ namespace GarroRa
                 vi_v = address;
                 vi_undoValue.RemoveAt(vi_v);
             }
-            else if (type == Type.GetType("System.Int16"))
+            else if (type == Type.GetType("System.UInt16"))
             {
                 vl_undoValueAddress.RemoveAt(address);
                 vus_v = address;
