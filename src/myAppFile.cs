@@ -89,6 +89,9 @@ namespace GarroRa
         /// </summary>
         public float ShiftStep { get; set; }
 
+        /// <summary>
+        /// 有效采样点数：打开时为整道，调整声速后为到达最大半径所需的点数（不超过整道）
+        /// </summary>
         public int VaildSampleLen { get; set; }
 
         public int SelectedIndex { get; set; }
@@ -260,7 +263,7 @@ namespace GarroRa
             {
                 Analysizeres.TestLength = (ExperimentData[0].TailIndex - ExperimentData[0].HeadIndex) * ShiftStep;
             }
-            VaildSampleLen = Math.Min(IdealSampleLen(App.WaveHandleHelper.AdjustSpeed), sampleLen);
+            VaildSampleLen = sampleLen;
             AdjustProfileShow();
             UpdateCrossSectionInfo(true);
             return true;
