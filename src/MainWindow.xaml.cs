@@ -225,10 +225,16 @@ namespace GarroRa
 
             App.UndoOrRedo.ClearAll();
             App.SetModifiedFlag(false);
-            int head, tail;
-            App.myAppFile.GetExportDepthRange(out head, out tail);
-            App.WaveHandleHelper.InterceptionHeadI = head;
-            App.WaveHandleHelper.InterceptionTailI = tail;
+            // 原始文件有罗盘数据时，按用户选择的起始位置（顶部/底部）修正方位
+            if (Path.GetExtension(path).ToUpper() == ".AQO" && App.myAppFile.Experimentpara.IsAdjustCompass != 0)
+            {
+                bool bFromTop = ShowDialog(new CompassStartPosWindow()) != true;
+                float baseAzimuth = App.myAppFile.Experimentpara.CompassBaseAzimuth;
+                App.myAppFile.ExperimentData.ModifyByCompass(ref baseAzimuth, baseAzimuth != 0, bFromTop);
+                App.myAppFile.Experimentpara.CompassBaseAzimuth = baseAzimuth;
+                ForEachProfile(p => p.CalcAnalysisData(true));
+            }
+            UpdateInterception();
             App.InitPrintContext();
             App.PrintContentInfo.UpdateHeaderListValue(App.myAppFile);
 
@@ -241,7 +247,7 @@ namespace GarroRa
 
         private void QuickSave()
         {
-            string path = Path.Combine(App.myAppFile.FileDir, App.myAppFile.FileName);
+            string path = Path.Combine(App.myAppFile.FileDir, App.myAppFile.FileName + ".AQD");
             App.myAppFile.Save(path);
             App.SetModifiedFlag(false);
         }
@@ -283,8 +289,25 @@ namespace GarroRa
         {
             if (bDone)
             {
+                App.myAppFile.UpdateCrossSectionInfo(true);
+                UpdateInterception();
                 UpdateView(3);
                 UpdateLeftSide(2);
+            }
+        }
+
+        /// <summary>
+        /// 截取范围取自文件，选中的深度限定在范围内
+        /// </summary>
+        private static void UpdateInterception()
+        {
+            int head, tail;
+            App.myAppFile.GetExportDepthRange(out head, out tail);
+            App.WaveHandleHelper.InterceptionHeadI = head;
+            App.WaveHandleHelper.InterceptionTailI = tail;
+            if (App.myAppFile.SelectedIndex < head || App.myAppFile.SelectedIndex > tail)
+            {
+                App.myAppFile.SelectedIndex = head;
             }
         }
 
