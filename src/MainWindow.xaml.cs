@@ -378,7 +378,7 @@ namespace GarroRa
         private static string GetSavePath(string filter, string ext)
         {
             return FileDialogHelper.GetSaveFilePath(CLanguageHelper.FromResourceDictionary("FileDialog.SaveFile"), filter,
-                App.myAppFile.FileDir, Path.GetFileNameWithoutExtension(App.myAppFile.FileName ?? ""), ext);
+                App.myAppFile.FileDir, App.myAppFile.FileName, ext);
         }
 
         private static string[] GetResultFiles()
