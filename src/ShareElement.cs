@@ -85,22 +85,7 @@ namespace GarroRa
         /// </summary>
         public static int GetMaxValue(short[] data, int len, ref short max)
         {
-            len = data == null ? 0 : Math.Min(len, data.Length);
-            if (len <= 0)
-            {
-                return -1;
-            }
-
-            int index = 0;
-            for (int i = 1; i < len; i++)
-            {
-                if (data[i] > data[index])
-                {
-                    index = i;
-                }
-            }
-            max = data[index];
-            return index;
+            return IndexOfMax(data, len, ref max);
         }
 
         /// <summary>
@@ -131,28 +116,18 @@ namespace GarroRa
         /// </summary>
         public static int GetMaxValue(float[] data, int len, ref float max)
         {
-            len = data == null ? 0 : Math.Min(len, data.Length);
-            if (len <= 0)
-            {
-                return -1;
-            }
-
-            int index = 0;
-            for (int i = 1; i < len; i++)
-            {
-                if (data[i] > data[index])
-                {
-                    index = i;
-                }
-            }
-            max = data[index];
-            return index;
+            return IndexOfMax(data, len, ref max);
         }
 
         /// <summary>
         /// 前 len 个数据的最大值，返回其位置；没有数据时返回 -1
         /// </summary>
         public static int GetMaxValue(double[] data, int len, ref double max)
+        {
+            return IndexOfMax(data, len, ref max);
+        }
+
+        private static int IndexOfMax<T>(T[] data, int len, ref T max) where T : IComparable<T>
         {
             len = data == null ? 0 : Math.Min(len, data.Length);
             if (len <= 0)
@@ -163,7 +138,7 @@ namespace GarroRa
             int index = 0;
             for (int i = 1; i < len; i++)
             {
-                if (data[i] > data[index])
+                if (data[i].CompareTo(data[index]) > 0)
                 {
                     index = i;
                 }
