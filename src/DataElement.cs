@@ -196,7 +196,7 @@ namespace GarroRa
             Empty();
             _chnnnum = Byte.MaxValue;
         }
-        public DataElement(byte[] bytes, int _samplen, float deepstep, int posbyzero, int iFileType, float fInitHeight, bool bUp)
+        public DataElement(byte[] bytes, int _samplen, float deepstep, int posbyzero, int iFileType, float fInitHeight, bool bUp, float interval)
         {
             int a = 33 + _samplen * 2;
             if (iFileType > 2)//多了一个偏差值
@@ -266,8 +266,8 @@ namespace GarroRa
             }
             this._voicetime -= DelayTime;
             this._isvaild = true;
-            myComplexFFT();
-            AdjustVoiceA(App.myAppFile.Machinepara.Interval);
+            myComplexFFT(interval);
+            AdjustVoiceA(interval);
         }
         #endregion 构造函数
         #region 基础功能函数
@@ -537,7 +537,7 @@ namespace GarroRa
             return minBI;
         }
 
-        public void myComplexFFT()
+        public void myComplexFFT(float interval)
         {
             if (pDatas == null) return;
             int length = Buffer.ByteLength(this.pDatas) / sizeof(Int16);
@@ -556,21 +556,21 @@ namespace GarroRa
 
             CAlgorithm.ComplexFFT(fdata, length, length, direct, ref _pFFTdata);
             fdata = null;
-            CalulateMainTb();
+            CalulateMainTb(interval);
             getHilbotEnvelope();
         }
 
         /// <summary>
         /// 标定主频
         /// </summary>
-        public void CalulateMainTb()
+        public void CalulateMainTb(float interval)
         {
             _maintb = 2;
-            if (App.myAppFile.Machinepara.Interval == 0)
+            if (interval == 0)
             {
                 return;
             }
-            float f = 1e6f / App.myAppFile.Machinepara.Interval;
+            float f = 1e6f / interval;
             _maintb = (int)(f / 8e4f + 0.5);
             if (_pFFTdata == null)
             {
@@ -1135,7 +1135,7 @@ namespace GarroRa
             int len = Buffer.ByteLength(this._pdataorg) / sizeof(Int16);
             this._pdatas = new short[len];
             Buffer.BlockCopy(this._pdataorg, 0, this._pdatas, 0, len * sizeof(Int16));
-            myComplexFFT();
+            myComplexFFT(interval);
         }
 
 
@@ -1194,7 +1194,7 @@ namespace GarroRa
             {
                 VoiceA = (len - 1) * interval;
             }
-            myComplexFFT();
+            myComplexFFT(interval);
         }
         /// <summary>
         /// 根据范围range，取最大值

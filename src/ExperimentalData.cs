@@ -177,7 +177,7 @@ namespace GarroRa
         {
          // The element's number is the list count before the add, so numbers follow arrival order;
          // tail mode then checks only the last two numbers for a gap.
-         DataElement element1 = new DataElement(bytes, item.SampleLen, deepstep, item.DataElementLst.Count, ifileType,_fInitHeight,_bUp);
+         DataElement element1 = new DataElement(bytes, item.SampleLen, deepstep, item.DataElementLst.Count, ifileType,_fInitHeight,_bUp, item.Interval);
          item.DataElementLst.Add(element1);
          MakeDataEleSeries(item.DataElementLst, deepstep,2);
         }

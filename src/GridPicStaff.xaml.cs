@@ -108,7 +108,7 @@ namespace GarroRa
                 // The sender is skipped so its own selection is not set again.
                 if (gridUnitControl != null && gridUnitControl != staff)//不为自己
                 {
-                    gridUnitControl.SetCurSelect(iOld);
+                    gridUnitControl.SetCurSelectedRows(staff);
                 }
             }
             int exportShallow, exportDynamic;

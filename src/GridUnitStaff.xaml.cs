@@ -141,6 +141,24 @@ namespace GarroRa
         }
 
         /// <summary>
+        /// 选中与 source 表格相同的行（多选时各表格删除同样的行），不产生 MySelectItemChanged
+        /// </summary>
+        public void SetCurSelectedRows(GridUnitStaff source)
+        {
+            _bSetBySelf = true;
+            listview.SelectedItems.Clear();
+            foreach (GridUnitItem item in source.listview.SelectedItems)
+            {
+                if (item.Row < listview.Items.Count)
+                {
+                    listview.SelectedItems.Add(listview.Items[item.Row]);
+                }
+            }
+            _bSetBySelf = false;
+            singlewave_grid.SelectedIndex = source.listview.SelectedIndex + _headIndex;
+        }
+
+        /// <summary>
         /// profile 为 -1 时取消粘贴，否则可从剖面 profile 粘贴 start 行起的 count 行
         /// </summary>
         public void SetEnableCopy(int profile, int start, int count)

@@ -681,6 +681,7 @@ namespace GarroRa
                 //保存Left还是Right取决于右键所在的范围
                 int index = isadjustL ? LProfileI : RProfileI;
                 App.myAppFile.GetProfileDataByIndex(index).Guanxie(beginIndex, endIndex);
+                OnHoleLineLstChanged(null, App.myAppFile.GetProfileDataByIndex(index).HoleLineLst);
                 isadjustL = false;
                 isadjustR = false;
                 beginIndex = 0;

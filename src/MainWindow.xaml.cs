@@ -39,6 +39,13 @@ namespace GarroRa
             gridPicStaff.holelinepic1.ImproveErrorEvent += profileInfoStaff.DoImproveErr;
             gridPicStaff.holelinepic2.ImproveErrorEvent += profileInfoStaff.DoImproveErr;
 
+            // 视图里选中的深度和改变的数据（表格、孔状图、信号图、波列图、曲线），子控件处理过的也接收
+            AddHandler(GridUnitStaff.MySelectItemChangedEvent, new RoutedPropertyChangedEventHandler<object>(OnSelectedDepthChanged), true);
+            AddHandler(MyBaseStaff.SelectedIndexChangedEvent, new RoutedPropertyChangedEventHandler<object>(OnSelectedDepthChanged), true);
+            AddHandler(GridUnitStaff.DatasChangedEvent, new RoutedEventHandler(OnDatasChanged), true);
+            AddHandler(SingeWaveStaff.VoiceTChangedEvent, new RoutedPropertyChangedEventHandler<object>(OnDatasChanged), true);
+            AddHandler(HoleLineStaff.HoleLineLstChangedEvent, new RoutedPropertyChangedEventHandler<object>(OnDatasChanged), true);
+
             CCustomReportMenuItemManager.QueryCustomMenu(customReportMenu);
             menuCurveSmooth.IsChecked = App.WaveHandleHelper.IsSmooth;
             menuTJoinA.IsChecked = App.WaveHandleHelper.IsTJoinA;
@@ -58,6 +65,13 @@ namespace GarroRa
             {
                 return;
             }
+            if (what == (int)enumUpdateParm.enumUpdatePara_OnlyWaveDataInterception)
+            {
+                // 截取范围改变：选中的深度移入范围，两栏的测试长度随之改变
+                UpdateInterception();
+                profileInfoStaff.ChangedTestDepth(App.myAppFile.Analysizeres.TestLength);
+                analizedExportStaff.ChangedTestDepth(App.myAppFile.Analysizeres.TestLength);
+            }
             if (what != 2)
             {
                 // 深度个数或截取范围改变，表格按新的范围重新装载
@@ -75,6 +89,7 @@ namespace GarroRa
             diameterControl.SetSelectIndex(App.myAppFile.SelectedIndex);
             eccentricityControl.UpdateView();
             diameterControl.UpdateView();
+            profileInfoStaff.UpdateResultAna();
         }
 
         /// <summary>
@@ -216,6 +231,7 @@ namespace GarroRa
             {
                 return;
             }
+            ApplyPaneEdits();
             ((App)Application.Current).HandleFileModified();
             if (!App.myAppFile.OpenFile(path))
             {
@@ -225,6 +241,9 @@ namespace GarroRa
 
             App.UndoOrRedo.ClearAll();
             App.SetModifiedFlag(false);
+            // 声速与时间校正从本文件开始：文件的空气声速，校正量为0（校正已写入波形）
+            App.WaveHandleHelper.AdjustSpeed = App.myAppFile.Analysizeres.AirVelocity;
+            App.WaveHandleHelper.AmendTime = 0;
             // 原始文件有罗盘数据时，按用户选择的起始位置（顶部/底部）修正方位
             if (Path.GetExtension(path).ToUpper() == ".AQO" && App.myAppFile.Experimentpara.IsAdjustCompass != 0)
             {
@@ -247,6 +266,7 @@ namespace GarroRa
 
         private void QuickSave()
         {
+            ApplyPaneEdits();
             string path = Path.Combine(App.myAppFile.FileDir, App.myAppFile.FileName + ".AQD");
             App.myAppFile.Save(path);
             App.SetModifiedFlag(false);
@@ -254,6 +274,7 @@ namespace GarroRa
 
         private void SaveAs()
         {
+            ApplyPaneEdits();
             string path = FileDialogHelper.GetSaveFilePath(CLanguageHelper.FromResourceDictionary("FileDialog.SaveFile"), ResultFileFilter,
                 App.myAppFile.FileDir, App.myAppFile.FileName, "AQD");
             if (!string.IsNullOrEmpty(path))
@@ -264,8 +285,21 @@ namespace GarroRa
             }
         }
 
+        /// <summary>
+        /// 两栏中编辑的值（剖面信息、分析信息与表头）写入文件和打印内容，在保存、导出、打印之前调用
+        /// </summary>
+        private void ApplyPaneEdits()
+        {
+            if (IsOpenFile())
+            {
+                profileInfoStaff.UpdateProfileInfo(false);
+                analizedExportStaff.UpdateHeaderInfo();
+            }
+        }
+
         protected override void OnClosing(CancelEventArgs e)
         {
+            ApplyPaneEdits();
             ((App)Application.Current).HandleFileModified();
             base.OnClosing(e);
         }
@@ -309,6 +343,32 @@ namespace GarroRa
             {
                 App.myAppFile.SelectedIndex = head;
             }
+        }
+
+        /// <summary>
+        /// 曲线上点选的深度由这里同步到表格、孔状图和波列图；任一视图选中深度后两条曲线随之选中
+        /// </summary>
+        private void OnSelectedDepthChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if ((e.OriginalSource is EccentricityStaff || e.OriginalSource is DiameterStaff) && e.NewValue != null)
+            {
+                App.myAppFile.SelectedIndex = (int)e.NewValue;
+                gridPicStaff.UpdateView(2);
+                deepPicStaff.UpdateView();
+            }
+            eccentricityControl.SetSelectIndex(App.myAppFile.SelectedIndex);
+            diameterControl.SetSelectIndex(App.myAppFile.SelectedIndex);
+        }
+
+        /// <summary>
+        /// 粘贴、删除、首波点选、管斜确认之后重算截面结果，重画曲线和分析结果
+        /// </summary>
+        private void OnDatasChanged(object sender, RoutedEventArgs e)
+        {
+            App.myAppFile.UpdateCrossSectionInfo(true);
+            eccentricityControl.UpdateView();
+            diameterControl.UpdateView();
+            profileInfoStaff.UpdateResultAna();
         }
 
         private void SwitchViewMode()
@@ -388,6 +448,7 @@ namespace GarroRa
 
         private void ExportWord()
         {
+            ApplyPaneEdits();
             string path = GetSavePath(WordFileFilter, "doc");
             if (string.IsNullOrEmpty(path))
             {
@@ -404,6 +465,7 @@ namespace GarroRa
 
         private void ExportBitmap()
         {
+            ApplyPaneEdits();
             string path = GetSavePath(BitmapFileFilter, "bmp");
             if (string.IsNullOrEmpty(path))
             {
@@ -420,6 +482,7 @@ namespace GarroRa
 
         private void ExportExcel(bool bSingleDeep)
         {
+            ApplyPaneEdits();
             string path = GetSavePath(ExcelFileFilter, "xlsx");
             if (string.IsNullOrEmpty(path))
             {
@@ -518,6 +581,7 @@ namespace GarroRa
 
         private void PrintPreview()
         {
+            ApplyPaneEdits();
             using (ReportSingle report = new ReportSingle())
             {
                 if (report.PrepareData(ReportCarrierTypes.PrintPreview, App.myAppFile))
@@ -531,6 +595,7 @@ namespace GarroRa
 
         private void Print()
         {
+            ApplyPaneEdits();
             using (ReportSingle report = new ReportSingle())
             {
                 if (report.PrepareData(ReportCarrierTypes.PrintDirect, App.myAppFile))

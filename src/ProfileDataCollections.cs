@@ -193,7 +193,7 @@ namespace GarroRa
             {
                 for (int i = 0; i < this.DataElementLst.Count; i++)
                 {
-                    this.DataElementLst[i].myComplexFFT();
+                    this.DataElementLst[i].myComplexFFT(Interval);
                 }
             }
             if (this.HoleLineLst == null || this.HoleLineLst.Count == 0)

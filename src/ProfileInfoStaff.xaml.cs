@@ -617,12 +617,14 @@ namespace GarroRa
             App.myAppFile.UpdateCrossSectionInfo(true);
             App.SetModifiedFlag(false);
             App.myAppFile.Experimentpara.Distance = space * 1000;
+            m_ProfileInfo.Distance = App.myAppFile.Experimentpara.Distance;
             App.myAppFile.Analysizeres.TestLength = fDepth;
             App.myAppFile.Experimentpara.OriginDeep = fDepth;
             App.myAppFile.Analysizeres.HoleBottomEleva = fDepth;
             App.myAppFile.ExperimentData.InitHeight = fDepth;
             MainWindow _MainWindows = ((MainWindow)Application.Current.MainWindow);
             _MainWindows.UpdateView(3);
+            _MainWindows.UpdateLeftSide(1);
         }
     }
 }

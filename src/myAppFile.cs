@@ -10,8 +10,7 @@
  * (275 bytes in version 100, 483 after) and one AnalysizedProfile slot of ProfileByte bytes per
  * channel; last the depth records (33-byte head up to version 2, 73 after, then SampleLen Int16
  * samples). Save crops copies of the profiles to the export range and leaves out the placeholder
- * depths, which OpenFile fills in again. The DataElement constructor reads App.myAppFile's
- * machine block, so a second instance parses its records with the main file's interval.
+ * depths, which OpenFile fills in again.
  */
 using System;
 using System.Collections.Generic;
@@ -85,9 +84,12 @@ namespace GarroRa
         public List<EccentricityData> EccentricityLst { get; set; }
 
         /// <summary>
-        /// 深度步长（m）
+        /// 深度步长（m），随测点间距（mm）
         /// </summary>
-        public float ShiftStep { get; set; }
+        public float ShiftStep
+        {
+            get { return Experimentpara.Distance / 1000f; }
+        }
 
         /// <summary>
         /// 有效采样点数：打开时为整道，调整声速后为到达最大半径所需的点数（不超过整道）
@@ -190,7 +192,6 @@ namespace GarroRa
             };
             _uploadbytes = upload;
             _uploadpara.Initialized(upload);
-            //DataElement构造时读取采样间隔，必须先设置
             Machinepara = new MachinePara() { Interval = interval, SampleLen = sampleLen };
             Experimentpara = new ExperimentBaseParameter();
             Experimentpara.Initialized(experiment, version);
@@ -253,7 +254,6 @@ namespace GarroRa
                 return false;
             }
             ExperimentData.DeepCount = DeepCount();
-            ShiftStep = Experimentpara.Distance / 1000f;
             ProfileCount = Math.Min(chnnCount, (int)ConstFactor.Profile_count);
             SelectedIndex = 0;
             FileDir = Path.GetDirectoryName(path);
@@ -262,6 +262,15 @@ namespace GarroRa
             if (version < (int)eFileVersion.FILE_ANALIZED_ONE)
             {
                 Analysizeres.TestLength = (ExperimentData[0].TailIndex - ExperimentData[0].HeadIndex) * ShiftStep;
+            }
+            if (Analysizeres.AirVelocity == 0)
+            {
+                //未调整过声速的文件：空气声速取自深度记录
+                DataElement record = ExperimentData[0].DataElementLst.Find(x => x.IsVaild);
+                if (record != null)
+                {
+                    Analysizeres.AirVelocity = Analysizeres.MudVelocity = record.MudVoiceSpeed;
+                }
             }
             VaildSampleLen = sampleLen;
             AdjustProfileShow();

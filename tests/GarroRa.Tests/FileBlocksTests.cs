@@ -131,5 +131,27 @@ namespace GarroRa.Tests
             Assert.Equal(45, old.DeviateAngle);
             Assert.Equal(0, old.CollectDirect);
         }
+
+        [Fact]
+        public void DepthRecord_IsReadWithItsOwnFilesInterval()
+        {
+            // A version-1 record: first arrival 4 µs, samples stored minus 2048, the echo's peak at
+            // sample 10. Each batch file reads its records with its own machine block's interval.
+            byte[] record = new byte[33 + 16 * 2];
+            Buffer.BlockCopy(BitConverter.GetBytes(4f), 0, record, 5, 4);
+            short[] samples = new short[16];
+            samples[9] = 500;
+            samples[10] = 1000;
+            samples[11] = 200;
+            Buffer.BlockCopy(samples, 0, record, 33, samples.Length * 2);
+
+            foreach (float interval in new[] { 1f, 0.5f })
+            {
+                ExperimentalData data = new ExperimentalData();
+                data.Initialized(1, record.Length, 1, 16, interval, 0f, false);
+                data.AddDataElelment(record, 50f, 1);
+                Assert.Equal(10 * interval, data[0].DataElementLst[0].VoiceA);
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace GarroRa.Tests
 {
     /// <summary>
     /// The per-profile rules that opening a file and the correction jobs run. Records are built with
-    /// the parameterless DataElement: the byte constructor reads App.myAppFile and can't run here.
+    /// the parameterless DataElement.
     /// </summary>
     public class ProfileRulesTests
     {
