@@ -298,6 +298,22 @@ namespace GarroRa
                 //根据电缆的速度进行包络线的获取
                 EnvelopeDetection en = new EnvelopeDetection();
                 en.Init(_pdatas, len, interval, _maintb, Nt, VaildLen, _mudvoicespeed, this._delaytime, true, 2048);
+                //回波范围内按衰减比增益，同GainRange
+                int x1 = 0, x2 = 0;
+                double ae = 1;
+                if (en.get_AutoGainRange(ref x1, ref x2, ref ae))
+                {
+                    for (i = x1; i <= x2; i++)
+                    {
+                        float v = Math.Max(-1 * _baseValue, Math.Min(_baseValue, (float)((_pdatas[i] - _baseValue) * ae)));
+                        if (_pdatas[i] - _baseValue != 0)
+                        {
+                            _penvelope[i] *= v / (_pdatas[i] - _baseValue);
+                        }
+                        _pdatas[i] = (short)(v + _baseValue);
+                    }
+                    _autogaincount++;
+                }
                 en.Release();
             }
             catch (System.Exception ex)
