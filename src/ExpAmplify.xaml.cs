@@ -10,6 +10,7 @@ namespace GarroRa
     public partial class ExpAmplify : Window
     {
         private bool EnableExpAmplify;
+        private bool EnableExpAmplifyBk;
         private int ExpAmplifyStartTBk;
         private int ExpAmpifyValueBk;
         private bool IsPressOK;
@@ -25,7 +26,7 @@ namespace GarroRa
 
             ExpAmplifyStartTBk = App.DisplaySetting.ExpamplifyST;
             ExpAmpifyValueBk = App.DisplaySetting.ExpamlifyValue;
-            EnableExpAmplify = App.DisplaySetting.IsExpAmplify;
+            EnableExpAmplify = EnableExpAmplifyBk = App.DisplaySetting.IsExpAmplify;
             checkExpAmplify.IsChecked = EnableExpAmplify;
             EnableChild(EnableExpAmplify);
 
@@ -66,7 +67,7 @@ namespace GarroRa
             EnableExpAmplify = checkExpAmplify.IsChecked.Value;
             EnableChild(EnableExpAmplify);
 
-            if (EnableExpAmplify && ShareElement.IsValid(this))
+            if (!EnableExpAmplify || ShareElement.IsValid(this))
             {
                 HandleExpAmlify(_ExpNode.StartI, _ExpNode.Exp);
             }
@@ -95,11 +96,12 @@ namespace GarroRa
             }
             else
             {
-                if ((_ExpNode.StartI == ExpAmplifyStartTBk)
-                    && (_ExpNode.Exp == ExpAmpifyValueBk))
+                if ((App.DisplaySetting.IsExpAmplify == EnableExpAmplifyBk) && (App.DisplaySetting.ExpamplifyST == ExpAmplifyStartTBk)
+                    && (App.DisplaySetting.ExpamlifyValue == ExpAmpifyValueBk))
                 {
                     return;
                 }
+                EnableExpAmplify = EnableExpAmplifyBk;
                 _ExpNode.StartI = ExpAmplifyStartTBk;
                 _ExpNode.Exp = ExpAmpifyValueBk;
             }
@@ -125,7 +127,7 @@ namespace GarroRa
 
             UndoHelper.UndoBeginOrEndPush(false);
 
-            App.DisplaySetting.IsExpAmplify = true;
+            App.DisplaySetting.IsExpAmplify = EnableExpAmplify;
             App.DisplaySetting.ExpamplifyST = startT;
             App.DisplaySetting.ExpamlifyValue = Exp;
             App.myAppFile.HandleDigitalWave(App.myAppFile.Machinepara.Interval, 
