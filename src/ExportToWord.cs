@@ -94,6 +94,7 @@ namespace GarroRa{
             _wdBuilder = new Aspose.Words.DocumentBuilder(_wdDoc);
 
             SetPageSetup(_wdBuilder);
+            SetPageInfo();
             int nMaxTableRows = App.PrintPageInfo.MaxTableRowsNum;
             // Ceiling division: 25 records with 10 rows per table gives 2 with remainder 5, so
             // nTable becomes 3.
@@ -138,7 +139,7 @@ namespace GarroRa{
              "孔(槽)径", "孔(槽)斜", "垂直度%", "孔(槽)底沉渣(cm)" ,"D最大\n（mm）", "D最小\n（mm）", "D平均\n（mm）", "偏心距(cm)", };
             int nColumnCount = 11;
             // The first two columns are fixed at 23 points, 46 in all, and the other nine share
-            // the rest: with the default width of 210, each gets 164 / 9, about 18.2 points.
+            // the rest of the width SetPageInfo computed from the print settings.
             double width = (_fGraphWidth - 46) * 1.0 / (nColumnCount - 2);
             int nIndex = 0;
             for (int row = 1; row <= 3; row++)
@@ -247,7 +248,7 @@ namespace GarroRa{
             "设计\n孔(槽)径\n(mm)", "最大\n孔(槽)径\n(mm)", "最小\n孔(槽)径\n(mm)", "平均\n孔(槽)径\n(mm)","沉渣\n厚度\n(cm)","垂直\n度\n%" };
             int nColumnCount = 12;
             // Two 20-point columns take 40 points and the other ten share the rest. The width is
-            // rounded up first, so the default 210 gives 170 / 10 = 17 points.
+            // rounded up first.
             double width = (nWidth - 40) * 1.0 / (nColumnCount - 2);
             for (int col = 0; col < nColumnCount; col++)
             {
@@ -287,8 +288,7 @@ namespace GarroRa{
 
             string[] sLineText = new string[11];
 
-            // Uses the same width as the header, 164 / 9 points with the default width, so data
-            // cells line up under the header cells.
+            // Uses the same width as the header, so data cells line up under the header cells.
             double width = (_fGraphWidth - 46) * 1.0 / 9;
             for (int i = 0; i < pageTotal; i++)
             {
@@ -399,7 +399,6 @@ namespace GarroRa{
 
             string[] sLineText = new string[12];
 
-            // (_fGraphWidth - 40) / 10 gives 17 points per column with the default width of 210.
             double width = (_fGraphWidth - 40) * 1.0 / 10;
             for (int i = 0; i < pageTotal; i++)
             {
