@@ -244,6 +244,7 @@ namespace GarroRa
                 
                 App.UndoOrRedo.UndoBeginOrEndPush(true);
                 App.UndoOrRedo.UndoPushType( 1, CurrentSelDeep);
+                App.UndoOrRedo.UndoPushType(1, App.myAppFile.GetProfileDataByIndex(StaffNumber).HoleLineLst[App.myAppFile.SelectedIndex]);
                 App.UndoOrRedo.UndoBeginOrEndPush(false);
                 float fSpeed = App.myAppFile.getSpeedRadiobyDeep(CurrentSelDeep.DeepValue);
                 CurrentSelDeep.GainVoiceTime = (float)(j * SampleInterval)/fSpeed;//获得的时间最好是基于声速的不同的距离，这个距离最终还是换到时间上
