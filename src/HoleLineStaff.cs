@@ -209,7 +209,7 @@ namespace GarroRa
                             Point LPt = new Point();
                             Point RPt = new Point();
                             var temp1 = isadjustL ? lft[beginIndex] : rlt[beginIndex];
-                            LPt.Y = temp1.DeepValue / _deeppixelratio * _bitmapPixelY;
+                            LPt.Y = (temp1.DeepValue - beginDeepValue) / _deeppixelratio * _bitmapPixelY;
                             if (isadjustL)
                             {
                                 LPt.X = (bmpwidth * 1.0 / 2.0 - temp1.HoleLineM / _radiupixelratio) * _bitmapPixelX;
@@ -219,7 +219,7 @@ namespace GarroRa
                                 LPt.X = (bmpwidth * 1.0 / 2.0 + temp1.HoleLineM / _radiupixelratio) * _bitmapPixelX;
                             }
                             temp1 = isadjustL ? lft[endIndex] : rlt[endIndex];
-                            RPt.Y = temp1.DeepValue / _deeppixelratio * _bitmapPixelY;
+                            RPt.Y = (temp1.DeepValue - beginDeepValue) / _deeppixelratio * _bitmapPixelY;
                             if (isadjustL)
                             {
                                 RPt.X = (bmpwidth * 1.0 / 2.0 - temp1.HoleLineM / _radiupixelratio) * _bitmapPixelX;
@@ -380,7 +380,7 @@ namespace GarroRa
             {
                 n -= 1;
             }
-            if (n != this.SelectedIndex && n >= 0 && n < this._realDeepCount)
+            if (n != this.SelectedIndex && n >= beginDeepIndex && n < beginDeepIndex + this._realDeepCount)
             {
                 _isleftpressed = true;
                 this.SelectedIndex = n;
