@@ -36,6 +36,7 @@ namespace GarroRa
             m_AnalyzeExportInfo = new AnalyzeExportInfo();
             this.chcklock.SetBinding(CheckBox.IsCheckedProperty, new Binding("LockProInfo") { Source = m_AnalyzeExportInfo });
             this.txtPileNum.SetBinding(TextBox.TextProperty, new Binding("PileNum") { Source = m_AnalyzeExportInfo });
+            combBoxHoleType.ItemsSource = App.myHoleTypes;
             this.combBoxHoleType.SetBinding(ComboBox.SelectedIndexProperty, new Binding("PileType") { Source = m_AnalyzeExportInfo });
             this.txtPileLen.SetBinding(TextBox.TextProperty, new Binding("PileLength")
             { Source = m_AnalyzeExportInfo, Converter = new TextToFloatMConvert() });
@@ -59,6 +60,13 @@ namespace GarroRa
             combBoxStandard.ItemsSource = App.TestStandards;
             this.combBoxStandard.SetBinding(ComboBox.SelectedIndexProperty, new Binding("StandardIndex") { Source = m_AnalyzeExportInfo });
             combBoxPrintMode.SetBinding(ComboBox.SelectedIndexProperty, new Binding("PrintModeIndex") { Source = App.PrintContentInfo });
+            //完整性类别 I~IV（PileLevelIndex 0~3）
+            List<string> levelLst = new List<string>();
+            for (int i = 1; i <= 4; i++)
+            {
+                levelLst.Add(ShareElement.DecToRoman(i));
+            }
+            combBoxLevel.ItemsSource = levelLst;
             combBoxLevel.SetBinding(ComboBox.SelectedIndexProperty, new Binding("PileLevelIndex") { Source = m_AnalyzeExportInfo});
             UpdateLanguage();
         }
