@@ -1,10 +1,11 @@
 /*
  * Edits the shared App.DisplaySetting in place and undoes those edits unless OK closed the window.
- * On Loaded, every setting is copied into private fields, and then the gray text boxes, gray staff
- * and gain sliders are bound straight to App.DisplaySetting, so changes take effect while the
- * dialog is open. OnClosed writes the copies back when _isPressedOk is false, then maps the
- * amplitude gain to a print clarity index from 0 to 8. The spectrum box snaps typed numbers to
- * powers of two, and a multi-value converter formats one double and splits text back into two.
+ * On Loaded, every setting is copied into private fields, and then the gray text boxes, gray staff,
+ * gain sliders, single-wave mode radios, option boxes, wave-train mode and colour pickers are bound
+ * straight to App.DisplaySetting, so changes take effect while the dialog is open. OnClosed writes
+ * the copies back when _isPressedOk is false, then maps the amplitude gain to a print clarity index
+ * from 0 to 8. The spectrum box snaps typed numbers to powers of two, and a multi-value converter
+ * formats one double and splits text back into two.
  */
 using System;
 using System.Collections.Generic;
@@ -184,6 +185,26 @@ namespace GarroRa
             Binding bindAreaValue = new Binding("Value") { Source = this.AreaSlider, Converter = new DoubleToTextInt32Convert() };
             //将Binding对象绑定到对象目标上
             this.txtAreaGain.SetBinding(TextBox.TextProperty, bindAreaValue);
+
+            // 单次波显示模式：radio1~radio3 对应 SingleWaveMode 0~2
+            RadioButton[] radios = { this.radio1, this.radio2, this.radio3 };
+            for (int i = 0; i < radios.Length; i++)
+            {
+                radios[i].SetBinding(RadioButton.IsCheckedProperty, new Binding("SingleWaveMode")
+                { Source = App.DisplaySetting, Converter = new SingleWaveModeToBoolConverter(), ConverterParameter = i });
+            }
+            this.check1.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsReserveWave") { Source = App.DisplaySetting });
+            this.check2.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsSingleWave") { Source = App.DisplaySetting });
+            this.check3.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsShowVoice") { Source = App.DisplaySetting });
+            this.check4.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsShowAmplitude") { Source = App.DisplaySetting });
+
+            // 波列图模式：下拉项的序号即 DisplayType（1 曲线，2 灰度，3 多值化）
+            this.cmbboxwaveMode.SetBinding(ComboBox.SelectedIndexProperty, new Binding("DeepWaveMode") { Source = App.DisplaySetting });
+
+            this.clrPicker1.SetBinding(ColorPicker.SelectedColorProperty, new Binding("ClrVoiceT") { Source = App.DisplaySetting });
+            this.clrPicker12.SetBinding(ColorPicker.SelectedColorProperty, new Binding("ClrVoiceA") { Source = App.DisplaySetting });
+            this.clrPicker13.SetBinding(ColorPicker.SelectedColorProperty, new Binding("ClrVoiceS") { Source = App.DisplaySetting });
+            this.clrPicker4.SetBinding(ColorPicker.SelectedColorProperty, new Binding("ClrPSD") { Source = App.DisplaySetting });
         }
 
         private void OnClosed(object sender, EventArgs e)
@@ -268,6 +289,24 @@ namespace GarroRa
                 v = System.Convert.ToDouble(strvalue);
             }
             return new object[] { v, v };
+        }
+    }
+
+    /// <summary>
+    /// 单选按钮与 SingleWaveMode：ConverterParameter 为模式序号；取消选中的按钮不回写
+    /// </summary>
+    public class SingleWaveModeToBoolConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return (int)((SingleWaveMode)value) == (int)parameter;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (!(bool)value) return Binding.DoNothing;
+
+            return (SingleWaveMode)(int)parameter;
         }
     }
 }
