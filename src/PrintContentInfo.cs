@@ -74,6 +74,7 @@ namespace GarroRa
             _isprintDiameter = printcontents.IsPrintDiameter;
             _isfixGridWidth = printcontents.IsFixGridWidth;
             _fixGridWidth = printcontents.FixGridWidth;
+            _isfixGridHeight = printcontents.IsFixGridHeight;
             _bInsideFill = printcontents.IsInsideFill;
             _bPrintSedimentThickness = printcontents.IsPrintSedimentThickness;
             _bPrintWaveCurveGraph = printcontents.IsPrintWaveCurveGraph;
@@ -135,6 +136,7 @@ namespace GarroRa
             _isprintDiameter = printcontents.IsPrintDiameter;
             _isfixGridWidth = printcontents.IsFixGridWidth;
             _fixGridWidth = printcontents.FixGridWidth;
+            _isfixGridHeight = printcontents.IsFixGridHeight;
             _bInsideFill = printcontents.IsInsideFill;
             _bPrintSedimentThickness = printcontents.IsPrintSedimentThickness;
             _bPrintWaveCurveGraph = printcontents.IsPrintWaveCurveGraph;

@@ -56,9 +56,6 @@ namespace GarroRa
 
             int absAngle = Math.Abs(App.PrintContentInfo.PrintAngle);
 
-            //显示
-            cmbBoxShape.SelectedIndex = App.PrintContentInfo.nTestShape;
-
             txtAngle.Text = absAngle.ToString();
             cmbBoxDirect.SelectedIndex = App.PrintContentInfo.nClockDirectI;
 
@@ -69,6 +66,42 @@ namespace GarroRa
             //动态生成 试桩形状
             cmbBoxShape.ItemsSource = null;
             cmbBoxShape.ItemsSource = App.myHoleTypes;
+            //显示（下拉项就绪后再选中）
+            cmbBoxShape.SelectedIndex = App.PrintContentInfo.nTestShape;
+
+            //打印内容
+            checkbox1.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintCurve") { Source = App.PrintContentInfo });
+            checkbox2.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintWave") { Source = App.PrintContentInfo });
+            checkbox3.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintGray") { Source = App.PrintContentInfo });
+            checkbox6.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintGrid") { Source = App.PrintContentInfo });
+            checkbox9.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintGrayGrid") { Source = App.PrintContentInfo });
+            checkbox10.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintPilePic") { Source = App.PrintContentInfo });
+            checkbox11.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintGridLine") { Source = App.PrintContentInfo });
+            checkbox12.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintDiameter") { Source = App.PrintContentInfo });
+            checkbox13.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintEccentrity") { Source = App.PrintContentInfo });
+            checkbox14.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintWaveCurveGraph") { Source = App.PrintContentInfo });
+
+            //绘图：页面样式（无比例尺时）、线宽、声时轨迹、仪器、依据、每页剖面数、比例尺、固定网格
+            cmbBox1.ItemsSource = new string[] { "One page", "20 m/page", "30 m/page" };
+            cmbBox1.SetBinding(ComboBox.SelectedIndexProperty, new Binding("StyleIndex") { Source = App.PrintContentInfo });
+            txtlineW.SetBinding(TextBox.TextProperty, new Binding("LineWidth") { Source = App.PrintContentInfo, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            checkbox7.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintVoiceT") { Source = App.PrintContentInfo });
+            cmbboxYIQI.ItemsSource = new string[] { myAppVersionInfo.AppShortName };
+            cmbboxYIQI.SetBinding(ComboBox.SelectedIndexProperty, new Binding("YIQIModel") { Source = App.PrintContentInfo });
+            cmbboxYIJU.ItemsSource = App.TestStandards;
+            cmbboxYIJU.SetBinding(ComboBox.SelectedIndexProperty, new Binding("ReportIndex") { Source = App.PrintContentInfo });
+            cmbBox2.ItemsSource = new string[] { "2", "4" };
+            cmbBox2.SetBinding(ComboBox.SelectedIndexProperty, new Binding("ProfilePerPageIndex") { Source = App.PrintContentInfo });
+            comBox3.ItemsSource = new string[] { "1:20", "1:50", "1:100", "1:150", "1:200", "1:300", "None" };
+            comBox3.SetBinding(ComboBox.SelectedIndexProperty, new Binding("RulerScaleIndex") { Source = App.PrintContentInfo });
+            checkbox4.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsFixGridWidth") { Source = App.PrintContentInfo });
+            checkbox5.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsFixGridHeight") { Source = App.PrintContentInfo });
+
+            //表格
+            IsHeader.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintHeader") { Source = App.PrintContentInfo });
+            txtBorder.SetBinding(TextBox.TextProperty, new Binding("WordBorder") { Source = App.PrintContentInfo, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            txtGrid.SetBinding(TextBox.TextProperty, new Binding("WordGrid") { Source = App.PrintContentInfo, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            checkbox8.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsPrintSedimentThickness") { Source = App.PrintContentInfo });
 
             if (App.AppLanguage == ELanguage.English &&
                 myAppVersionInfo.AppVersionType == myAppVersionInfo.eVersionType.VER_SINGAPORE)
