@@ -27,6 +27,8 @@ namespace GarroRa
         public PrintHeaderFoot()
         {
             InitializeComponent();
+            cmbBoxPos.ItemsSource = new string[] { "Left", "Center", "Right" };
+            cmbBoxFontName.ItemsSource = App.PrintPageInfo.FontFamilyNames;
         }
 
         #endregion
