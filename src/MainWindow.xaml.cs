@@ -2,7 +2,8 @@
  * The main window: it hosts the profile and analysis panes, the grid view, the wave-train view
  * and the eccentricity and diameter curves, and binds every command of CustomCommands to the code
  * that does the job. Views call back through UpdateView, SwitchProfilePic, UpdateLeftSide and
- * ChangeRulerScale.
+ * ChangeRulerScale; their bubbling events (a depth chosen, data changed) keep the curves and the
+ * results in step. The panes' edits are written to the file before a save, export or print.
  */
 using System;
 using System.Collections.Generic;
