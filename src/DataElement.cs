@@ -303,15 +303,7 @@ namespace GarroRa
                 double ae = 1;
                 if (en.get_AutoGainRange(ref x1, ref x2, ref ae))
                 {
-                    for (i = x1; i <= x2; i++)
-                    {
-                        float v = Math.Max(-1 * _baseValue, Math.Min(_baseValue, (float)((_pdatas[i] - _baseValue) * ae)));
-                        if (_pdatas[i] - _baseValue != 0)
-                        {
-                            _penvelope[i] *= v / (_pdatas[i] - _baseValue);
-                        }
-                        _pdatas[i] = (short)(v + _baseValue);
-                    }
+                    GainSamples(x1, x2 + 1, (float)ae);
                     _autogaincount++;
                 }
                 en.Release();
@@ -666,6 +658,15 @@ namespace GarroRa
             int LI = startI, RI = endI;
             CalculateNearestZero(this._pdatas, len, tb, nGainI, startI, endI, ref LI, ref RI);
 
+            GainSamples(startI, endI, 1.2f);
+        }
+
+        /// <summary>
+        /// startI 到 endI（不含）的采样乘以 fRadio，限幅于 ±2048；包络乘以实际的倍数
+        /// </summary>
+        private void GainSamples(int startI, int endI, float fRadio)
+        {
+            int len = Buffer.ByteLength(this._pdatas) / sizeof(Int16);
             float changeradio = 1;
             for (int i = startI; i < len && i < endI; i++)
             {
@@ -673,7 +674,7 @@ namespace GarroRa
                 {
                     continue;
                 }
-                changeradio = 1.2f;
+                changeradio = fRadio;
                 float v = (_pdatas[i] - _baseValue) * changeradio;
                 if (v > _baseValue)
                 {
