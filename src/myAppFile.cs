@@ -632,6 +632,7 @@ namespace GarroRa
         #region 声速、时间、数字波
         /// <summary>
         /// 调整声速：两种声速不同时临界深度以上为空气声速、以下为泥浆声速，否则全部为空气声速
+        /// （两个区都按当前的临界深度和声速重算，变的可以只是临界深度或“声速相同”）
         /// </summary>
         public void AdjustSpeed(float airSpeed, bool bAirChange, float mudSpeed, bool bMudChange)
         {
@@ -653,11 +654,8 @@ namespace GarroRa
                 {
                     for (critical = 0; critical <= last && pdc.DataElementLst[critical].DeepValue <= Analysizeres.CriticalDepth; critical++) { }
                 }
-                if (bAirChange)
-                {
-                    pdc.AdjustMudSpeed(airSpeed, ShiftStep, Machinepara.Interval, 0, critical - 1);
-                }
-                if (bSplit && bMudChange)
+                pdc.AdjustMudSpeed(airSpeed, ShiftStep, Machinepara.Interval, 0, critical - 1);
+                if (bSplit)
                 {
                     pdc.AdjustMudSpeed(mudSpeed, ShiftStep, Machinepara.Interval, critical, last);
                 }
