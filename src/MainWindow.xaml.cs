@@ -276,8 +276,7 @@ namespace GarroRa
         private void SaveAs()
         {
             ApplyPaneEdits();
-            string path = FileDialogHelper.GetSaveFilePath(CLanguageHelper.FromResourceDictionary("FileDialog.SaveFile"), ResultFileFilter,
-                App.myAppFile.FileDir, App.myAppFile.FileName, "AQD");
+            string path = GetSavePath(ResultFileFilter, "AQD");
             if (!string.IsNullOrEmpty(path))
             {
                 App.myAppFile.Save(path);
