@@ -1183,7 +1183,7 @@ namespace GarroRa
             {
                 for (int i = len - 1; i >= 0; i--)
                 {
-                    if (i > -1 * moveCount)
+                    if (i >= -1 * moveCount)
                     {
                         pDatas[i] = pDatas[i + moveCount];
                     }

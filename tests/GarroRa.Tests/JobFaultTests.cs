@@ -35,5 +35,29 @@ namespace GarroRa.Tests
             Assert.Equal(1f, ele.pEnvelope[252]);
             Assert.Equal(record[252], ele.pDatas[252]);
         }
+        [Fact]
+        public void TimeAmend_ANegativeShiftMovesEverySampleLaterKeepingTheFirst()
+        {
+            short[] record = new short[200];
+            for (int i = 0; i < record.Length; i++)
+            {
+                record[i] = (short)(3000 + i);
+            }
+            DataElement ele = new DataElement { IsVaild = true, VoiceTime = 100, pDatas = (short[])record.Clone() };
+
+            // A shift of -10 samples at 2 µs: each old sample k now stands at k + 10, sample 0
+            // included, the first 10 take the base value and the first arrival is 20 µs later.
+            ele.timeAmend(-10, 2f);
+
+            for (int k = 0; k < record.Length - 10; k++)
+            {
+                Assert.Equal(record[k], ele.pDatas[k + 10]);
+            }
+            for (int k = 0; k < 10; k++)
+            {
+                Assert.Equal(2048, ele.pDatas[k]);
+            }
+            Assert.Equal(120f, ele.VoiceTime);
+        }
     }
 }
