@@ -252,9 +252,9 @@ namespace GarroRa
                 };
             }
 
-            // The link part is cast to Hyperlink the same way; when it is present, its navigation
+            // The link part is used only when it is a Hyperlink; when it is present, its navigation
             // requests open the link's absolute URI through the shell's default handler.
-            _HyperlinkWeb = (Hyperlink)this.GetTemplateChild(_hyperlinkName);
+            _HyperlinkWeb = this.GetTemplateChild(_hyperlinkName) as Hyperlink;
             if (null != _HyperlinkWeb)
             {
                 _HyperlinkWeb.RequestNavigate += (s, e) =>
