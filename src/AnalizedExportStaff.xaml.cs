@@ -470,6 +470,10 @@ namespace GarroRa
                     {
                         combBoxPrintMode.SelectedIndex = 0;
                     }
+                    else
+                    {
+                        combBoxPrintMode.SelectedIndex = (Index < curIndex) ? curIndex - 1 : curIndex;
+                    }
                 }
             }
         }
