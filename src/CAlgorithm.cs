@@ -84,7 +84,7 @@ namespace GarroRa
 
             if (samplingC > 0)
             {
-                for (int i = 0; i < sampleLen; i = i + samplingC - 1)
+                for (int i = 0; i < sampleLen; i = i + Math.Max(1, samplingC - 1))
                 {
                 }
             }
@@ -132,7 +132,8 @@ namespace GarroRa
 
             ArrayInitalize.memset(pDataResReal, 0, ulSampleRate * sizeof(float));
             Buffer.BlockCopy(pdataReal, 0, pDataResReal, 0, ulSampleRate * sizeof(float));
-            IFFT(pDataResReal, pdataImg, ulSampleRate);
+            float[] pDataImgCopy = (float[])pdataImg.Clone();
+            IFFT(pDataResReal, pDataImgCopy, ulSampleRate);
         }
 
         // 低通滤波，f，频率
@@ -757,7 +758,7 @@ namespace GarroRa
         {
             if (3 > n)
             {
-                return n;
+                return n == 0 ? 1 : n;
             }
             int nRet = 1;
             for (int i = n; i > 1; i--)
