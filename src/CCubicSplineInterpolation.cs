@@ -104,7 +104,7 @@ namespace GarroRa
             M = outPtCount -1;
             // An output count of one gives M of zero and fails, because the grid needs at least
             // two ends.
-            if (M == 0)   //插值点太少
+            if (M <= 0)   //插值点太少
             {
                 return false;
             }
