@@ -173,7 +173,7 @@ namespace GarroRa
             dictionaryValue.Add(20, fVerticalDegree.ToString("0.00"));
             // Key 28 combines a ratio and the percentage: 0.30 gives 100/0.3 ≈ 333.3, rounded up
             // to "1:334(0.30%)".
-            string value28 = "1:" + ((int)Math.Ceiling(100f / fVerticalDegree)).ToString();
+            string value28 = fVerticalDegree == 0 ? "/" : "1:" + ((int)Math.Ceiling(100f / fVerticalDegree)).ToString();
             dictionaryValue.Add(28, String.Format("{0}({1}%)", value28, fVerticalDegree.ToString("0.00")));
             dictionaryValue.Add(21, appFile.Analysizeres.SedimentThickness.ToString("0.00"));
             // Key 22 is the radius range with no decimals, for example "780~820".
@@ -204,10 +204,10 @@ namespace GarroRa
         {
             // Only the first suffix in list order that ends the text is removed, and only once, so
             // "Depth(m)" becomes "Depth".
-            string[] arrUnits = { "m", "(m)", "（m）",
-                "mm", "(mm)", "（mm）", "%"
+            string[] arrUnits = { "mm", "(mm)", "（mm）",
+                "m", "(m)", "（m）", "%"
                               };
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < arrUnits.Length; i++)
             {
                 if (strText.EndsWith(arrUnits[i]))
                 {
@@ -299,7 +299,7 @@ namespace GarroRa
             }
 
             // Key 0 is tested first because FirstOrDefault returns key 0 when nothing matches, so
-            // the later checks treat 0 as no match and could not report it.
+            // the exact-text check below treats 0 as no match and could not report it.
             if (strParaName == dictionaryPara[0])
             {
                 return 0;
@@ -312,9 +312,9 @@ namespace GarroRa
             {
                 return iIndex;
             }
-            iIndex = dictionaryPara.FirstOrDefault(
-                para => IsParaNameSimilar(para.Value, strParaName)).Key;
-            if (0 < iIndex)
+            iIndex = dictionaryPara.Where(
+                para => IsParaNameSimilar(para.Value, strParaName)).Select(para => para.Key).DefaultIfEmpty(-1).First();
+            if (0 <= iIndex)
             {
                 return iIndex;
             }
