@@ -305,8 +305,8 @@ namespace GarroRa.Control.Report
 
             //保存设置的表头
             System.Xml.XmlElement elementTableHeader = xmlHelper.GetElement(rootElement, "tableHeaderItems");
-            // The MenuItemName attribute is set only when this element is created here; an
-            // existing element is emptied with RemoveAll and then refilled.
+            // The MenuItemName attribute is set when this element is created here; an existing
+            // element is emptied with RemoveAll, given the attribute again and then refilled.
             if (null == elementTableHeader)
             {
                 elementTableHeader = xmlDoc.CreateElement("tableHeaderItems");
@@ -316,6 +316,7 @@ namespace GarroRa.Control.Report
             else
             {
                 elementTableHeader.RemoveAll();
+                elementTableHeader.SetAttribute("MenuItemName", _strMenuItemName);
             }
 
             // Header settings come from the shared App.PrintContentInfo, which holds whatever the
@@ -431,13 +432,13 @@ namespace GarroRa.Control.Report
             if (null == DotTemplateRoot)
             {
                 // With no Custom section, the template name falls back to <menu name>.dot.
-                _strCustomDotPath = App.CustomReportDirectory + "\\" + DefaultDotFileName();
+                _strCustomDotPath = CustomReportDirectory() + "\\" + DefaultDotFileName();
             }
             else
             {
                 string strDotTemplateName = "";
                 xmlHelper.GetElementValue(DotTemplateRoot, "DotTemplateName", out strDotTemplateName);
-                _strCustomDotPath = App.CustomReportDirectory + "\\" + strDotTemplateName;
+                _strCustomDotPath = CustomReportDirectory() + "\\" + strDotTemplateName;
             }
 
             System.Xml.XmlElement rootPrintContent = xmlHelper.GetElement(rootElement, "PrintGraphContent");
