@@ -10,7 +10,8 @@ namespace GarroRa
         /// </summary>
         public void MedFilt(ref byte[] bits, int width, int height, int w)
         {
-            byte[] medv = new byte[100];
+            byte[] medv = new byte[w * w + 1];
+            byte[] orig = (byte[])bits.Clone();
             int[] hist = new int[256];
             byte temp;
             int m, n, half;
@@ -35,7 +36,7 @@ namespace GarroRa
                         {
                             for (i = m - half; i <= m + half; i++)
                             {
-                                medv[n1] = getPixel(i, j, width, height, bits);
+                                medv[n1] = getPixel(i, j, width, height, orig);
                                 n1++;
                             }
                         }
@@ -81,8 +82,8 @@ namespace GarroRa
                     {
                         for (i = m - half; i <= m + half; i++)
                         {
-                            n1 = getPixel(i, n + half, width, height, bits);
-                            v = getPixel(i, n - half - 1, width, height, bits);
+                            n1 = getPixel(i, n + half, width, height, orig);
+                            v = getPixel(i, n - half - 1, width, height, orig);
 
                             hist[n1] = hist[n1] + 1;
                             hist[v] = hist[v] - 1;
@@ -115,7 +116,8 @@ namespace GarroRa
         public void MedFilt(System.Windows.Media.Imaging.WriteableBitmap writeablebitmap, int w)
         {
             writeablebitmap.Lock();
-            byte[] medv = new byte[100];
+            byte[] medv = new byte[w * w + 1];
+
             int[] hist = new int[256];
             byte temp;
             int m, n, half;
@@ -131,6 +133,7 @@ namespace GarroRa
             int height = writeablebitmap.PixelHeight;
             using (var src = new System.Drawing.Bitmap(width, height, writeablebitmap.BackBufferStride,
                         System.Drawing.Imaging.PixelFormat.Format24bppRgb, writeablebitmap.BackBuffer))
+            using (var orig = new System.Drawing.Bitmap(src))
             {
                 for (m = half; m < height - half; m++)
                 {
@@ -143,7 +146,7 @@ namespace GarroRa
                             {
                                 for (i = m - half; i <= m + half; i++)
                                 {
-                                    medv[n1] = src.GetPixel(j, i).R;
+                                    medv[n1] = orig.GetPixel(j, i).R;
                                     n1++;
                                 }
                             }
@@ -189,8 +192,8 @@ namespace GarroRa
                         {
                             for (i = m - half; i <= m + half; i++)
                             {
-                                n1 = src.GetPixel(n + half, i).R;
-                                v = src.GetPixel(n - half - 1, i).R;
+                                n1 = orig.GetPixel(n + half, i).R;
+                                v = orig.GetPixel(n - half - 1, i).R;
 
                                 hist[n1] = hist[n1] + 1;
                                 hist[v] = hist[v] - 1;
@@ -216,6 +219,7 @@ namespace GarroRa
                     }
                 }
             }
+            writeablebitmap.AddDirtyRect(new System.Windows.Int32Rect(0, 0, width, height));
             writeablebitmap.Unlock();
         }
 
