@@ -485,7 +485,9 @@ namespace GarroRa
             if (string.IsNullOrEmpty(str))
                 return new ValidationResult(false, "Gray Color is Invalidate");
 
-            int valuenumber = Convert.ToInt32(str);
+            int valuenumber;
+            if (!int.TryParse(str, out valuenumber))
+                return new ValidationResult(false, "Gray Color is Invalidate");
             if (valuenumber < 0 || valuenumber > 255)
             {
                 return new ValidationResult(false, "Gray Color is Invalidate");
