@@ -126,6 +126,7 @@ namespace GarroRa
                 }
                 double _dy = 0;
                 if (((_basevalue - y)) * gainarea * gainvalue > 1.0 * _basevalue * gainarea)
+
                 {
                     //增益饱和
                     if ((_basevalue - y) > 0)
@@ -200,14 +201,15 @@ namespace GarroRa
 
                         ptlst[i].X += drawRt.X;
                     }
-                    graphics.DrawLines(Pens.Black, ptlst);
+                    if (cntDepth > 1) graphics.DrawLines(Pens.Black, ptlst);
 
                     if (App.PrintContentInfo.IsCurveBottom)
                     {
                         string v = HoleLineLst[cntDepth - 1].DeepValue.ToString("0.00");
-                        Font font2 = new System.Drawing.Font("SimSun", 16);
-
-                        graphics.DrawString(v, font2, Brushes.Black, ptlst[cntDepth - 1]);
+                        using (Font font2 = new System.Drawing.Font("SimSun", 16))
+                        {
+                            graphics.DrawString(v, font2, Brushes.Black, ptlst[cntDepth - 1]);
+                        }
                     }
                     ptlst = null;
                     graphics.Flush();
@@ -244,6 +246,7 @@ namespace GarroRa
                     double _deepcount = Realdeepcount * 1.0 / drawRt.Height;
                     int _ptlen = holelineLst.Count - startDeepIndex;
                     _ptlen = _ptlen > Realdeepcount ? Realdeepcount : _ptlen;
+                    _ptlen = _ptlen < 0 ? 0 : _ptlen;
                     PointF[] ptlst = new PointF[_ptlen];
                     for (int i = startDeepIndex; i < startDeepIndex + _ptlen; i++)
                     {
@@ -252,7 +255,7 @@ namespace GarroRa
                         // 按左右声测管反转位置
                         if (ChnnNum % 2 == 0)
                         {
-                            X = ImgWidth - X;
+                            X = drawRt.Width - X;
                         }
 
                         float Y = Convert.ToSingle((holelineLst[i].Num - startDeepIndex) / _deepcount);
@@ -260,9 +263,12 @@ namespace GarroRa
                         ptlst[i - startDeepIndex].Y = Y + drawRt.Y;
 
                     }
-                    Pen Penvoicet = new System.Drawing.Pen(new System.Drawing.SolidBrush(ShareElement.ConvertClr(App.DisplaySetting.ClrVoiceT)), (float)App.PrintContentInfo.LineWidth);
-                    graphics.DrawLines(Penvoicet, ptlst);
+                    SolidBrush brushvoicet = new System.Drawing.SolidBrush(ShareElement.ConvertClr(App.DisplaySetting.ClrVoiceT));
+                    Pen Penvoicet = new System.Drawing.Pen(brushvoicet, (float)App.PrintContentInfo.LineWidth);
+                    if (_ptlen > 1) graphics.DrawLines(Penvoicet, ptlst);
                     ptlst = null;
+                    Penvoicet.Dispose();
+                    brushvoicet.Dispose();
                     Penvoicet = null;
                 }
             }
@@ -406,6 +412,7 @@ namespace GarroRa
                             graphics.DrawLine(p, new PointF(drawRt.X, posy - 2), new PointF(drawRt.X + drawRt.Width, posy - 2));
                         }
                     }
+                    fontgrid.Dispose();
 
                     graphics.Flush();
                 }
