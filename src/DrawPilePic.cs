@@ -343,10 +343,13 @@ namespace GarroRa
             System.Drawing.Color clr1 = ShareElement.ConvertClr(System.Windows.Media.Colors.Blue);
             this.DrawTriangle(graphics, clr1, 1 + X, 1 + Y, _font, _blackbrush);
 
+            _soilpen.Dispose();
             _soilpen = null;
             _txt = null;
             ptlst = null;
+            _font.Dispose();
             _font = null;
+            _blackbrush.Dispose();
             _blackbrush = null;
 
         }
@@ -369,6 +372,8 @@ namespace GarroRa
             System.Drawing.Pen _pen = new System.Drawing.Pen(_brush);
             graphics.DrawLine(_pen, pt[0], new System.Drawing.Point(pt[0].X, (int)(Y + 1.5 * d)));//
 
+            _pen.Dispose();
+            _brush.Dispose();
             _brush = null;
             string _text = "北";
             System.Drawing.SizeF _BmpTextSize = graphics.MeasureString(_text, font);
