@@ -209,7 +209,7 @@ namespace GarroRa
             int l3Nt = (int)(delaytime / m_interval + 0.5);
 
             dTd = dTd / (m_Cv * m_interval);
-            if (dTd * 3 > m_datalen || dTd < l3Nt)
+            if (m_pdatas == null || dTd * 3 > m_datalen || dTd < l3Nt)
                 return 0;
             // For example, dTd 133.65 and delay 25 give (int)400.96 − 25 = 375, capped at
             // m_datalen, so samples 0 to 374 are searched.
@@ -303,7 +303,7 @@ namespace GarroRa
         {
             // Needs both a valid record and attenuation. ae becomes the largest first-pass peak
             // divided by the envelope at the hole sample.
-            if (!m_bvaild || !m_bAttenuation)
+            if (!m_bvaild || !m_bAttenuation || m_pdatas == null)
                 return false;
             int inhole = get_IdealHoleIndex();
             Point[] pts = new Point[m_datalen];
