@@ -96,10 +96,11 @@ namespace GarroRa{
             SetPageSetup(_wdBuilder);
             SetPageInfo();
             int nMaxTableRows = App.PrintPageInfo.MaxTableRowsNum;
-            // Ceiling division: 25 records with 10 rows per table gives 2 with remainder 5, so
-            // nTable becomes 3.
-            int nTable = Lst.Count / nMaxTableRows;
-            if (Lst.Count % nMaxTableRows != 0)
+            // Ceiling division over records plus the first table's header rows: 25 records, a
+            // one-row header and 10 rows per table give 26, so nTable becomes 3.
+            int nHeadRows = (nReportMode == 0) ? 3 : 1;
+            int nTable = (Lst.Count + nHeadRows) / nMaxTableRows;
+            if ((Lst.Count + nHeadRows) % nMaxTableRows != 0)
             {
                 nTable++;
             }
@@ -115,9 +116,9 @@ namespace GarroRa{
             else
                 DrawCountInfo2(nTable, nMaxTableRows, Lst);
 
-            // SaveFormat.Doc is passed explicitly, so the file is written in the binary Word
-            // 97-2003 format whatever its extension.
-            _wdDoc.Save(fileName, SaveFormat.Doc);
+            // The save format follows the extension: docx names get the Open XML format, and doc
+            // names the binary Word 97-2003 format.
+            _wdDoc.Save(fileName, fileName.EndsWith("docx", StringComparison.OrdinalIgnoreCase) ? SaveFormat.Docx : SaveFormat.Doc);
             // Once these fields are cleared, helpers that check for null, such as
             // InitializedStyle, do nothing until a new document is made.
             _wdBuilder = null;

@@ -8,6 +8,8 @@ namespace Aspose.Words
     {
         /// <summary>Written as WordprocessingML all the same: a binary Word 97-2003 file can't be written here.</summary>
         Doc,
+        /// <summary>WordprocessingML (Office Open XML).</summary>
+        Docx,
     }
 
     public enum BreakType
