@@ -72,17 +72,18 @@ namespace GarroRa
             int nCount = 0;  //给文件添加后缀，添加到该数
             int nMax = 10;  //给文件添加后缀，添加到该数  
 
-            string strFullPath = strDir + "\\" + strFileName + strSuffix;
+            string strExt = string.IsNullOrEmpty(strSuffix) ? "" : "." + strSuffix.TrimStart('.');
+            string strFullPath = strDir + "\\" + strFileName + strExt;
             int nStatus = FileStatus.FileIsOpen(strFullPath);  //判断文件是否存在及是否打开
             while ((1 == nStatus) && (nCount < nMax))
             {
-                strFullPath = strDir + "\\" + strFileName + string.Format("_{0}.{1}", nCount++, strSuffix);
+                strFullPath = strDir + "\\" + strFileName + string.Format("_{0}{1}", nCount++, strExt);
                 nStatus = FileStatus.FileIsOpen(strFullPath);
             }
 
             if (1 == nStatus)  //重命名，文件均被占用
             {
-                strFullPath = strDir + "\\" + strFileName + strSuffix;
+                strFullPath = strDir + "\\" + strFileName + strExt;
                 string strMsg = CLanguageHelper.FromResourceDictionary("MessageBox.FileOpened");
                 ShareElement.ShowPromptMessage(strFullPath + strMsg);
                 return "";
