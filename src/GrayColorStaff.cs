@@ -84,10 +84,10 @@ namespace GarroRa
           
             for (int i = 0; i < ColorCount; i++)
             {
-                // The shade is i times the step, starting from 0 and not from StartGray. Start 1,
-                // end 255 and 15 bands give a step of 16.93, so the bands are 0, 17, 34, … 237.
-                // The largest value stays below 255, so Convert.ToByte cannot overflow.
-                byte pixelValue = Convert.ToByte(Math.Ceiling(i * averGray));
+                // The shade is StartGray plus i times the step. Start 1, end 255 and 15 bands give
+                // a step of 16.93, so the bands are 1, 18, 35, … 239.
+                // The largest value stays at or below EndGray, so Convert.ToByte cannot overflow.
+                byte pixelValue = Convert.ToByte(Math.Ceiling(StartGray + i * averGray));
                 Color tmpcolor = Color.FromRgb(pixelValue,pixelValue,pixelValue);
                 drawingContext.DrawRectangle(new SolidColorBrush(tmpcolor),null, new Rect(i * averWidth, 0, averWidth, ActualHeight));
                 
