@@ -12,7 +12,7 @@ namespace GarroRa
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Missing or null inputs give false rather than failing on the casts below.
-            if (values == null || values[0] == null || values[1] == null)
+            if (values == null || !(values[0] is DisplayType) || !(values[1] is SingleWaveMode))
                 return false;
 
             DisplayType displayType = (DisplayType)values[0];
