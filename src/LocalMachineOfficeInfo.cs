@@ -2,6 +2,7 @@
  * Reports whether Word is installed by scanning the Office versions under
  * HKLM\SOFTWARE\Microsoft\Office for a Word\InstallRoot key.
  */
+using System.Globalization;
 using Microsoft.Win32;
 
 namespace GarroRa
@@ -23,7 +24,7 @@ namespace GarroRa
             foreach (string subkeyName in rkOffice.GetSubKeyNames())
             {
                 float fver;
-                if (!float.TryParse(subkeyName, out fver))
+                if (!float.TryParse(subkeyName, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fver))
                 {
                     continue;
                 }
