@@ -127,7 +127,7 @@ namespace GarroRa.Model.Report
         /// <param name="rowH"></param>
         protected void SetRowFormat(Row row, double rowH)
         {
-            row.RowFormat.HeightRule = HeightRule.Auto;
+            row.RowFormat.HeightRule = HeightRule.AtLeast;
             row.RowFormat.Height = rowH;
         }
         /// <summary>
@@ -369,6 +369,7 @@ namespace GarroRa.Model.Report
             if (table.Rows.Count <= row)
                 return;
             _wdBuilder.MoveToCell(_wdDoc.IndexOf(table), row, col, 0);
+
             _wdBuilder.InsertImage(strImagePath, fGraphWidth, fGraphHeight);
         }
 
