@@ -123,7 +123,7 @@ namespace GarroRa.Model.Report.BookMark
 
         public void UpdateBlockInfoList()
         {
-            if (null == _blockInfoList||0 == Count)
+            if (null == _blockInfoList)
             {
                 return;
             }
@@ -296,7 +296,7 @@ namespace GarroRa.Model.Report.BookMark
                 return 0;
             }
 
-            if (-1 == x.PageNum || -1 == y.PageNum)
+            if (x.PageNum != y.PageNum)
             {
                 return (x.PageNum < y.PageNum) ? 1 : -1;
             }
