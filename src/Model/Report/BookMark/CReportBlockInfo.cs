@@ -143,6 +143,7 @@ namespace GarroRa.Model.Report.BookMark
             _bHasMultiFileColumn = others.HasMultiFileColumn;
             _bHasCountInfoItem = others.HasCountInfoItem;
             _bHasGraphItem = others.HasGraphItem;
+            _strBlockName = others.BlockName;
             _nBlankRowsNum = others.BlankRowsNum;
             _nMultiFileRow = others.MultiFileRow;
             _nMultiFileValueRow = others.MultiFileValueRow;
@@ -162,8 +163,8 @@ namespace GarroRa.Model.Report.BookMark
                 _children.Add(item.CloneTo());
             }
 
-            _strBlockName = others.BlockName;
             CountChildrenValidity();
+
         }
         public CReportBlockInfo(BookMarkItem markItem)
         {
@@ -204,6 +205,7 @@ namespace GarroRa.Model.Report.BookMark
                 return;
             }
             _children.Clear();
+            CountChildrenValidity();
             if (null == others.Children || 0 >= others.Children.Count)
             {
                 return;
