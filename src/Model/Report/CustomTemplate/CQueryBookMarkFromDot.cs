@@ -80,12 +80,12 @@ namespace GarroRa.Model.Report.CustomTemplate
             }
             else
             {
-                ParseLineBookMark(paragraph, bookMarkItem);
+                ParseLineBookMark(paragraph, bookmark.BookmarkStart, bookMarkItem);
             }
         }
 
         private static void ParseLineBookMark(Aspose.Words.Paragraph wdParagraph,
-            BookMarkItem bookMarkItem)
+            Aspose.Words.BookmarkStart bookmarkStart, BookMarkItem bookMarkItem)
         {
             if ( false == wdParagraph.IsComposite )
             {
@@ -98,9 +98,15 @@ namespace GarroRa.Model.Report.CustomTemplate
             {
                 if ( Aspose.Words.NodeType.BookmarkStart == node.NodeType )
                 {
-                    break;
+                    // the label is the text between the previous bookmark and this one
+                    if ( node == bookmarkStart )
+                    {
+                        break;
+                    }
+                    strText = "";
                 }
-                strText += (Aspose.Words.NodeType.Run == node.NodeType)
+                strText +=
+ (Aspose.Words.NodeType.Run == node.NodeType)
                     ? node.GetText().Trim() : "";
             }
             bookMarkItem.OtherName = strText;
