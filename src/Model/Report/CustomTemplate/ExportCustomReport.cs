@@ -118,6 +118,7 @@ namespace GarroRa.Model.Report.CustomTemplate
         {
             if ( false == OpenDocument(_strDotPath) || null == _strResultFilePaths || 0 == _strResultFilePaths.Length )
             {
+                Dispose();
                 return false;
             }
 
@@ -561,6 +562,10 @@ namespace GarroRa.Model.Report.CustomTemplate
             string strTmpPath = App.TempPath;
             DirectoryInfo tmpDirInfo = new DirectoryInfo(strTmpPath);
             int nIndex = tmpDirInfo.GetFileSystemInfos("*.doc", SearchOption.TopDirectoryOnly).Length;
+            while (File.Exists(strTmpPath + "\\temp" + string.Format("_{0:D}.doc", nIndex)))
+            {
+                nIndex++;
+            }
             _strSavePath = strTmpPath + "\\temp" + string.Format("_{0:D}.doc", nIndex);
         }
     }
