@@ -79,7 +79,7 @@ namespace GarroRa
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked((_timeIndex * 397) ^ _deepIndex);
         }
 
     }
