@@ -394,7 +394,7 @@ namespace GarroRa
                 bool break_ = false;
                 for (int i = 0; i < nlen - 1; ++i)
                 {
-                    icid = ic;
+                    icid = break_ ? icid : ic;
                     if (!break_ && Math.Abs(wdevlen[i]) > 2 && Math.Abs(wdevlen[i + 1]) > 2)
                     {
                         icid = i + 1;
