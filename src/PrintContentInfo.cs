@@ -70,6 +70,8 @@ namespace GarroRa
             _printangle = printcontents.PrintAngle;
             _nclockDirectI = printcontents.nClockDirectI;
             _isprintGridLine = printcontents._isprintGridLine;
+            _fixGridHeight = printcontents.FixGridHeight;
+            _iprintProfileCount = printcontents.PrintProfileCount;
             _isprintEccentrity = printcontents.IsPrintEccentrity;
             _isprintDiameter = printcontents.IsPrintDiameter;
             _isfixGridWidth = printcontents.IsFixGridWidth;
@@ -132,6 +134,9 @@ namespace GarroRa
             _printangle = printcontents.PrintAngle;
             _nclockDirectI = printcontents.nClockDirectI;
             _isprintGridLine = printcontents.IsPrintGridLine;
+            _fixGridHeight = printcontents.FixGridHeight;
+
+            _iprintProfileCount = printcontents.PrintProfileCount;
             _isprintEccentrity = printcontents.IsPrintEccentrity;
             _isprintDiameter = printcontents.IsPrintDiameter;
             _isfixGridWidth = printcontents.IsFixGridWidth;
@@ -484,7 +489,7 @@ namespace GarroRa
                 if (_nclockDirectI != value)
                 {
                     _nclockDirectI = value;
-                    OnPropertyChanged("_nclockDirectI");
+                    OnPropertyChanged("nClockDirectI");
                 }
             }
         }
@@ -979,7 +984,7 @@ namespace GarroRa
                 // 查找第一个出现的左括号和右括号索引
                 int com1 = newString.IndexOf('(');
                 int com2 = newString.IndexOf(')');
-                if ((com1 != -1) && (com2 != -1))
+                if ((com1 != -1) && (com2 > com1))
                 {
                     int size = com2 - com1 + 1;
                     // 移除第一个出现的左括号"(" 及以后size个字符
