@@ -37,6 +37,10 @@ namespace GarroRa
         /// </summary>
         private int _testShapeIndex;
         /// <summary>
+        /// 深度修正是否失败并已撤销
+        /// </summary>
+        private bool m_bDepthCorrectFailed;
+        /// <summary>
         ///界面绘图顺序
         /// </summary>
         private List<string> sProfileNums = new List<string>();
@@ -162,8 +166,9 @@ namespace GarroRa
         {
             if (bSaveAndValidate)
             {
-                m_ProfileInfo.TestDeep = Convert.ToSingle(txtDeep.Text);
-                m_ProfileInfo.DeepAdjsut = Convert.ToSingle(txtDeepAdjust.Text);
+                float fValue;
+                if (float.TryParse(txtDeep.Text, out fValue)) m_ProfileInfo.TestDeep = fValue;
+                if (float.TryParse(txtDeepAdjust.Text, out fValue)) m_ProfileInfo.DeepAdjsut = fValue;
 
             }
         }
@@ -201,9 +206,9 @@ namespace GarroRa
             }
             if (bEnter)
             {
-                float fDistance = Convert.ToSingle(txtDistance.Text);
+                float fDistance;
                 float fRange = App.myAppFile.Experimentpara.Elevation * 1000;
-                if (fDistance < 0 || fDistance > fRange)
+                if (!float.TryParse(txtDistance.Text, out fDistance) || fDistance < 0 || fDistance > fRange)
                 {
                     ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.PutInValueError"));
                     m_ProfileInfo.Distance = App.myAppFile.Experimentpara.Distance;
@@ -254,28 +259,45 @@ namespace GarroRa
                 //校正桩长，调整桩底标高
                 if (txtBox.Name.CompareTo("txtDeep") == 0)
                 {
-                    float fDepth = Convert.ToSingle(txtDeep.Text);
+                    float fDepth;
+                    if (!float.TryParse(txtDeep.Text, out fDepth))
+                    {
+                        e.Handled = true;
+                        ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.PutInValueError"));
+                        return;
+                    }
                     float originDeep = App.myAppFile.ExperimentData.ProfileDataLst[0].GetDeepValueByIndex(0);
                     PilelenCorrect(fDepth + originDeep);
                 }
                 else if (txtBox.Name.CompareTo("txtDeepAdjust") == 0)
                 {
-                    float moveValue = Convert.ToSingle(txtBox.Text);
+                    float moveValue;
                     float fOriginDepth = App.myAppFile.Experimentpara.OriginDeep;
-                    if (moveValue <= -1 * fOriginDepth || moveValue > fOriginDepth)
+                    if (!float.TryParse(txtBox.Text, out moveValue) || moveValue <= -1 * fOriginDepth || moveValue > fOriginDepth)
                     {
                         e.Handled = true;
                         txtBox.Text = m_ProfileInfo.DeepAdjsut.ToString("0.00");
                         ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.PutInDetphOutRange"));
                         return;
                     }
+                    m_bDepthCorrectFailed = false;
                     DepthCorrect(moveValue);
-                    m_ProfileInfo.DeepAdjsut = moveValue;
-                    App.myAppFile.Analysizeres.DepthAdjust = moveValue;
+                    if (!m_bDepthCorrectFailed)
+                    {
+                        m_ProfileInfo.DeepAdjsut = moveValue;
+                        App.myAppFile.Analysizeres.DepthAdjust = moveValue;
+                    }
                 }
                 else if (txtBox.Name.CompareTo("txtAngle") == 0)
                 {
-                    _Angle = Convert.ToInt32(txtBox.Text);
+                    float fAngle;
+                    if (!float.TryParse(txtBox.Text, out fAngle))
+                    {
+                        e.Handled = true;
+                        ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.PutInValueError"));
+                        return;
+                    }
+                    _Angle = Convert.ToInt32(fAngle);
                     App.myAppFile.Experimentpara.DeviateAngle = _Angle;
                     //通知界面更新图片，txt跟着变
                     DrawLeft1ProfilePic(m_ProfileInfo.ProfileNumI);
@@ -368,6 +390,7 @@ namespace GarroRa
                 {
                     ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.ParaErrorDatasLost"));
                     App.UndoOrRedo.Undo(false);
+                    m_bDepthCorrectFailed = true;
                     return;
                 }
                 App.myAppFile.ExperimentData.ProfileDataLst[index].AdjustDeepValueByHoleDepth(fOriginDepth, space);
@@ -593,9 +616,13 @@ namespace GarroRa
                 App.myAppFile.ExperimentData.ProfileDataLst[m].InitalizedProfile(true);
                 int nHead = App.myAppFile.ExperimentData.ProfileDataLst[m].HeadIndex;
                 int nTail = App.myAppFile.ExperimentData.ProfileDataLst[m].TailIndex;
-                if (nTail >= 0)
+                if (nTail > 0)
                 {
                     space = fDepth / nTail;
+                }
+                else
+                {
+                    space = App.myAppFile.Experimentpara.Distance * 0.001f;
                 }
                 beginDeep = fDepth;
                 App.myAppFile.ExperimentData.ProfileDataLst[m].AdjustDeepValue(space, nHead, 0, nTail, beginDeep, isup);
@@ -615,7 +642,7 @@ namespace GarroRa
                 App.myAppFile.SelectedIndex = fExportHead;
             }
             App.myAppFile.UpdateCrossSectionInfo(true);
-            App.SetModifiedFlag(false);
+            App.SetModifiedFlag(true);
             App.myAppFile.Experimentpara.Distance = space * 1000;
             m_ProfileInfo.Distance = App.myAppFile.Experimentpara.Distance;
             App.myAppFile.Analysizeres.TestLength = fDepth;
