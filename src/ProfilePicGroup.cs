@@ -275,11 +275,11 @@ namespace GarroRa
  
         private void Window_Closed(object sender, EventArgs e)
         { 
-            // When OK was not pressed, the stored value goes back to the starting value before the
-            // text box is read once more below.
+            // When OK was not pressed, the text box goes back to the starting value before it is
+            // read once more below.
             if (!_bPressedOK)
             {            
-                _iThresholdIndex = _iThresholdIndexCopy;         
+                txtThreshold.Text = _iThresholdIndexCopy.ToString();         
             }
             HandleThresholdChanged();
         }
@@ -405,9 +405,9 @@ namespace GarroRa
             {
                 return;
             }
-            // A top equal to the bottom (as judged by MyMath.Equal) is refused with a message, and
-            // the dialog stays open.
-            if (MyMath.Equal(_range.TopDepth, _range.BottomDepth))
+            // A top equal to (as judged by MyMath.Equal) or below the bottom is refused with a
+            // message, and the dialog stays open.
+            if (_range.TopDepth > _range.BottomDepth || MyMath.Equal(_range.TopDepth, _range.BottomDepth))
             {
                 ShareElement.ShowQuesitionMessage(CLanguageHelper.FromResourceDictionary("InterceptionMessage.DatasLost"));
                 return;
