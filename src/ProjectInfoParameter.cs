@@ -48,23 +48,23 @@ namespace GarroRa
             ArrayInitalize.memset(bytes, 32, 418);
             if (_proname != null)
             {
-                Encoding.GetEncoding("gb2312").GetBytes(_proname, 0, _proname.Length, bytes, 0);
+                PutText(_proname, bytes, 0);
             }
             if (_holenum != null)
             {
-                Encoding.GetEncoding("gb2312").GetBytes(_holenum, 0, _holenum.Length, bytes, 80);
+                PutText(_holenum, bytes, 80);
             }
             if (_detectUnit != null)
             {
-                Encoding.GetEncoding("gb2312").GetBytes(_detectUnit, 0, _detectUnit.Length, bytes, 160);
+                PutText(_detectUnit, bytes, 160);
             }
             if (_constructUnit != null)
             {
-                Encoding.GetEncoding("gb2312").GetBytes(_constructUnit, 0, _constructUnit.Length, bytes, 240);
+                PutText(_constructUnit, bytes, 240);
             }
             if (_detectPerson != null)
             {
-                Encoding.GetEncoding("gb2312").GetBytes(_detectPerson, 0, _detectPerson.Length, bytes, 320);
+                PutText(_detectPerson, bytes, 320);
             }
             if (_detectdate != null)
             {
@@ -75,6 +75,15 @@ namespace GarroRa
                 Encoding.UTF8.GetBytes(_detecttime, 0, _detecttime.Length, bytes, 410);
             }
             return 418;
+        }
+
+        private static void PutText(string text, byte[] bytes, int offset)
+        {
+            Encoding gb2312 = Encoding.GetEncoding("gb2312");
+            int n = text.Length;
+            while (n > 0 && gb2312.GetByteCount(text.Substring(0, n)) > 80)
+                n--;
+            gb2312.GetBytes(text, 0, n, bytes, offset);
         }
 
         #region Property
