@@ -334,6 +334,7 @@ namespace GarroRa
 
 
                     graphics.DrawLine(_gatepen, currentPoint, top);
+                    _gatepen.Dispose();
                     _gatepen = null;
                     //绘制增益波门
                     System.Drawing.Pen _Aautopen = new System.Drawing.Pen(ShareElement.ConvertClr(ClrVoiceA), 2);
@@ -344,6 +345,7 @@ namespace GarroRa
                     }
                     currentPoint.X = top.X;
                     graphics.DrawLine(_Aautopen, currentPoint, top);
+                    _Aautopen.Dispose();
                     _Aautopen = null;
                     #endregion
 
@@ -438,9 +440,9 @@ namespace GarroRa
                     if (isEnable)
                     {
                         if (valuecount >= m_StartPos)
-                            ptv2.Y *= 3;
+                            ptv2.Y = (float)(_actualheight / 2 - (_actualheight / 2 - ptv2.Y) * 3);
                         else
-                            ptv2.Y /= 3;
+                            ptv2.Y = (float)(_actualheight / 2 - (_actualheight / 2 - ptv2.Y) / 3);
                     }
                     if (ptv2.Y < 1)
                     {
