@@ -308,14 +308,14 @@ namespace GarroRa
             {
                 return;
             }
-            if (e.Property.Name == "GraduationEnd" || e.Property.Name == "GraduationStep" || e.Property.Name == "IsReDraw" || e.Property.Name == "ActualWidth" || e.Property.Name == "ActualHeight")
+            if (e.Property.Name == "GraduationBeg" || e.Property.Name == "GraduationEnd" || e.Property.Name == "GraduationStep" || e.Property.Name == "IsReDraw" || e.Property.Name == "ActualWidth" || e.Property.Name == "ActualHeight")
             {
                 if (e.Property.Name == "IsReDraw" && !this.IsReDraw)
                 {
                     return;
                 }
                 this.InvalidateVisual();
-                IsReDraw = false;
+                SetCurrentValue(IsReDrawProperty, false);
             }
         }
         /// <summary>
@@ -420,7 +420,7 @@ namespace GarroRa
                 X1 = i * CellWidth;
                 X2 = X1;
                 drawingcontext.DrawLine(pen, new Point(X1, Y1), new Point(X1, Y1 + this._pixelbigcell));
-                DrawSmallRuler(drawingcontext, pen, this.StaffOrientation == GarroRa.StaffOrientation.Vertocal ? Y1 : X1, CellWidth);
+                DrawSmallRuler(drawingcontext, pen, this.StaffOrientation == GarroRa.StaffOrientation.Vertocal ? X1 : Y1, CellWidth);
                 if (i == 0 && !string.IsNullOrEmpty(StaffName))
                 {
                     FormattedText StaffNameTextFormat = GetFormattedText(StaffName, FlowDirection.LeftToRight);
@@ -491,7 +491,7 @@ namespace GarroRa
                 X2 = 2;
             }
             double minLbHeight = bigCellTextFormat.Height * 1.5d;
-            if (this.StaffOrientation == StaffOrientation.Vertocal && CellWidth < minLbHeight)
+            if (this.StaffOrientation == StaffOrientation.transverse && CellWidth < minLbHeight)
             {
                 int _times = (int)Math.Ceiling(Math.Log(minLbHeight / CellWidth, 2));
                 _times = (int)Math.Pow(2, _times * 1d);
@@ -505,7 +505,7 @@ namespace GarroRa
                 Y1 = i * CellWidth;
                 Y2 = Y1;
                 drawingcontext.DrawLine(pen, new Point(X1, Y1), new Point(X1 + this._pixelbigcell, Y1));
-                DrawSmallRuler(drawingcontext, pen, this.StaffOrientation == GarroRa.StaffOrientation.Vertocal ? Y1 : X1, CellWidth);
+                DrawSmallRuler(drawingcontext, pen, this.StaffOrientation == GarroRa.StaffOrientation.Vertocal ? X1 : Y1, CellWidth);
                 double _rtlCellValue = 0;
                 FlowDirection flowDirection = FlowDirection.LeftToRight;
                 _rtlCellValue = GraduationBeg + i * delta;
@@ -551,7 +551,7 @@ namespace GarroRa
         private void DrawSmallRuler(DrawingContext drawingcontext, Pen pen, double _Y1, double cellheight)
         {
             double X1 = 0, Y1 = 0, cellwidth = cellheight / this._smallcellcount;
-            if (this.StaffOrientation == GarroRa.StaffOrientation.Vertocal)
+            if (this.StaffOrientation == GarroRa.StaffOrientation.transverse)
             {
                 X1 = this.StaffLoaction == StaffLoaction.left ? (_actualwidth - this._pixelsmallcell) : 0;
             }
@@ -561,7 +561,7 @@ namespace GarroRa
             }
             for (int i = 1; i < this._smallcellcount; i++)
             {
-                if (this.StaffOrientation == GarroRa.StaffOrientation.Vertocal)
+                if (this.StaffOrientation == GarroRa.StaffOrientation.transverse)
                 {
                     Y1 = _Y1 + i * cellwidth;
                     drawingcontext.DrawLine(pen, new Point(X1, Y1), new Point(X1 + this._pixelsmallcell, Y1));
@@ -615,7 +615,7 @@ namespace GarroRa
                 X1 = i * CellWidth;
                 X2 = X1;
                 drawingcontext.DrawLine(pen, new Point(X1, Y1), new Point(X1, Y1 + this._pixelbigcell));
-                DrawSmallRuler(drawingcontext, pen, this.StaffOrientation == GarroRa.StaffOrientation.Vertocal ? Y1 : X1, CellWidth);
+                DrawSmallRuler(drawingcontext, pen, this.StaffOrientation == GarroRa.StaffOrientation.Vertocal ? X1 : Y1, CellWidth);
 
                 if (i != 0)
                 {
