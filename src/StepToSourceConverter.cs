@@ -15,12 +15,12 @@ namespace GarroRa
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // A float times a double gives a double, so 1500 becomes 1.5; ConvertBack multiplies
-            // by 1000 and also needs a boxed float.
+            // by 1000 and gives back a float.
             return (float)value * 0.001;
         }
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo cultue)
         {
-            return (float)value * 1000.0;
+            return (float)(System.Convert.ToDouble(value) * 1000.0);
         }
     }
     //item2-->verticality
@@ -69,8 +69,8 @@ namespace GarroRa
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             string strValue = (string)value;
-            // Null or empty text gives 0.0 and text that does not parse gives 0, so bad input
-            // never throws.
+            // Null, empty or unparsable text gives 0.0, so bad input never throws.
+
             if (string.IsNullOrEmpty(strValue))
             {
                 return 0.0;
@@ -80,7 +80,7 @@ namespace GarroRa
             {
                 return dbValue;
             }
-            return 0;
+            return 0.0;
         }
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
