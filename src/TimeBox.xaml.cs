@@ -38,10 +38,17 @@ namespace GarroRa
 
             _timeRange = new CTimeRange();
             this.DataContext = _timeRange;
+            _timeRange.PropertyChanged += (s, args) =>
+            {
+                _startIRule.MaxValue = _timeRange.EndI;
+                _endIRule.MinValue = _timeRange.StartI;
+            };
 
             // The initial limits come from the source's starting values and are replaced by
-            // SetTimeRange. With UpdateSourceTrigger.PropertyChanged the rule runs on every
-            // keystroke, and a failing value is not written to StartI.
+            // SetTimeRange and whenever either index changes. With
+            // UpdateSourceTrigger.PropertyChanged the rule runs on every keystroke, and a failing
+            // value is not written to StartI.
+
             _startIRule = new CTimeRangeValidationRule() { MinValue=0, MaxValue = _timeRange.EndI };
             Binding startbinding = new Binding("StartI");
             startbinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
