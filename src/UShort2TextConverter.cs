@@ -19,11 +19,11 @@ namespace GarroRa
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             ushort tp = 0;
-            if (ushort.TryParse(value as string, out tp))
+            if (ushort.TryParse(value as string, System.Globalization.NumberStyles.Integer | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture, out tp))
             {
                 return tp;
             }
-            return 0;
+            return (ushort)0;
         }
 
         #endregion
