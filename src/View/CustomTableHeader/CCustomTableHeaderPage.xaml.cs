@@ -161,7 +161,7 @@ namespace GarroRa.View.CustomTableHeader
                         {
                             for (int k = m + 1; k < 3; k++)
                             {
-                                if (-1 != FindItemName(k, source[i].ItemOtherName))
+                                if (source[i].IsEnable && -1 != FindItemName(k, source[i].ItemOtherName))
                                 {
                                     return true;
                                 }
@@ -608,7 +608,7 @@ namespace GarroRa.View.CustomTableHeader
         private void OnHeaderItemEnableChecked(object sender, RoutedEventArgs e)
         {
             CheckBox btn = sender as CheckBox;
-            if (null == btn || false != btn.IsChecked)
+            if (null == btn || true != btn.IsChecked)
             {
                 return;
             }
