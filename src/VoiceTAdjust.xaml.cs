@@ -22,7 +22,8 @@ namespace GarroRa
         private void Window_Closed(object sender, EventArgs e)
         {
             float AmendTime;
-            if (!float.TryParse(txtValue.Text, out AmendTime))
+            float MistakeTime = App.myAppFile.Machinepara.SampleLen * App.myAppFile.Machinepara.Interval;
+            if (!float.TryParse(txtValue.Text, out AmendTime) || AmendTime <= 0-MistakeTime || AmendTime >= MistakeTime)
                 AmendTime = App.WaveHandleHelper.AmendTime;
             if (IsPressOK == true)
             {
