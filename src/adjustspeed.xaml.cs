@@ -49,7 +49,12 @@ namespace GarroRa
             if (e.Key == Key.Return)
             {
                 //检查合法性，并进行设置
-                float fVal = Convert.ToSingle(txtSpeed.Text);
+                float fVal;
+                if (!float.TryParse(txtSpeed.Text, out fVal))
+                {
+                    e.Handled = true;
+                    return;
+                }
                 HandleAdjustSpeed(fVal);
                 IsPressOK = true;
                 e.Handled = true;
@@ -108,7 +113,9 @@ namespace GarroRa
         {
             App.myAppFile.Analysizeres.PropertyChanged -= OnDepthChanged;
             //检查合法性，并进行设置
-            float fVal = Convert.ToSingle(txtSpeed.Text);
+            float fVal;
+            if (!float.TryParse(txtSpeed.Text, out fVal))
+                fVal = App.WaveHandleHelper.AdjustSpeed;
            
             if (IsPressOK)
             {
