@@ -62,9 +62,10 @@ namespace GarroRa
             {
                 if (!float.TryParse(txtSpeed.Text, out airSpeed))
                     return;
-                if (MyMath.Equal(airSpeed, lastAirSpeed) && MyMath.Equal(mudSpeed, lastMudSpeed))
-                    return;
                 mudSpeed = airSpeed;
+                if (MyMath.Equal(airSpeed, lastAirSpeed) && MyMath.Equal(mudSpeed, lastMudSpeed)
+                    && MyMath.Equal(_criticalDepthLast, curCriticalDepth))
+                    return;
             }
             else
             {
