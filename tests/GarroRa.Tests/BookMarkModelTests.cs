@@ -71,7 +71,21 @@ namespace GarroRa.Tests
             Assert.True(blocks[3].HasGraphItem);
         }
 
-        private static BookMarkItem Item(string name, bool inCell, string paraName, int page, int table, int row, int col)
+        [Fact]
+        public void Sort_BookmarksWithoutPageKeepTableOrderAfterPagedOnes()
+        {
+            BookMarksCollection items = new BookMarksCollection();
+            items.Add(Item("IXREMEX_T_HoleNo", true, "孔(槽)号", -1, 0, 1, 0));
+            items.Add(Item("IXREMEX_T_No_DM", true, "序号", -1, 1, 2, 0));
+            items.Add(Item("IXREMEX_P_ProjectName", false, "工程名称", 1, -1, -1, -1));
+            items.Sort();
+
+            Assert.Equal(new[] { "IXREMEX_P_ProjectName", "IXREMEX_T_HoleNo", "IXREMEX_T_No_DM" },
+                items.Select(i => i.BookMark).ToArray());
+        }
+
+        private static BookMarkItem Item(
+string name, bool inCell, string paraName, int page, int table, int row, int col)
         {
             return new BookMarkItem(name, inCell)
             {

@@ -60,7 +60,22 @@ namespace GarroRa.Tests
         }
 
         [Fact]
+        public void ProjectInfo_TextLongerThanItsFieldStaysInIt()
+        {
+            string name = new string('桥', 45);
+            ProjectInfoParameter info = new ProjectInfoParameter { ProName = name, Holenum = "3#" };
+            byte[] bytes = new byte[418];
+            info.GetBytes(ref bytes);
+
+            ProjectInfoParameter back = new ProjectInfoParameter();
+            back.Initialized(bytes);
+            Assert.Equal(name.Substring(0, 40), back.ProName);
+            Assert.Equal("3#", back.Holenum);
+        }
+
+        [Fact]
         public void UpLoadParaAndAnalysizedProfile_ReadTheirBlocks()
+
         {
             byte[] upload = new byte[112];
             BitConverter.GetBytes(116.5f).CopyTo(upload, 0);

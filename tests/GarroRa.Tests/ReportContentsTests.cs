@@ -12,10 +12,20 @@ namespace GarroRa.Tests
         [InlineData("偏心距(mm)", "偏心距")]
         [InlineData("最大孔(槽)径（mm）", "最大孔(槽)径")]
         [InlineData("检测深度m", "检测深度")]
+        [InlineData("偏心距mm", "偏心距")]
+        [InlineData("垂直度%", "垂直度")]
         [InlineData("工程名称", "工程名称")]
         public void LengthUnitIsCutFromParameterName(string name, string trimmed)
         {
             Assert.Equal(trimmed, CReportContents.TrimLengthUnit(name));
         }
+
+        [Fact]
+        public void HeaderItemNameLosesBracketsEvenWhenTheCloseComesFirst()
+        {
+            // the name a header item is saved under in the custom report XML
+            Assert.Equal("孔径mm", PrintContentInfo.CheckNodeName("孔径)mm("));
+        }
+
     }
 }

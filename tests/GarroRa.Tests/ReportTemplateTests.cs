@@ -109,7 +109,26 @@ namespace GarroRa.Tests
         }
 
         [Fact]
+        public void QueryBookMarks_EachBookmarkOfALineTakesTheTextBeforeIt()
+        {
+            Document doc = new Document();
+            DocumentBuilder b = new DocumentBuilder(doc);
+            b.Write("工程名称：");
+            Mark(FirstParagraph(doc), "IXREMEX_P_ProjectName");
+            b.Write("工程地点：");
+            Mark(FirstParagraph(doc), "IXREMEX_P_ProjectSite");
+            string path = Path.Combine(_dir, "line.dot");
+            doc.Save(path);
+
+            BookMarksCollection items = new BookMarksCollection();
+            Assert.True(new CQueryBookMarkFromDot().QueryBookMarks(path, items));
+
+            Assert.Equal(new[] { "工程名称：", "工程地点：" }, new[] { items[0].OtherName, items[1].OtherName });
+        }
+
+        [Fact]
         public void QueryBookMarks_FileThatIsNoWordprocessingML_ReturnsFalse()
+
         {
             // a binary Word 97-2003 template can't be read: the query reports failure, adds nothing
             string path = Path.Combine(_dir, "old.dot");
