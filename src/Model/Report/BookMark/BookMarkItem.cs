@@ -1,323 +1,314 @@
 using System;
-using System.Collections.Generic;
+using System.ComponentModel;
+using System.Xml;
+using GarroRa;
 
 namespace GarroRa.Model.Report.BookMark
 {
-    public class BookMarksCollection : ICollection<BookMarkItem>
+    public class BookMarkItem : INotifyPropertyChanged
     {
-        private List<BookMarkItem> _bookMarkItems;
-
-        private CReportBlockInfoCollection _blockInfoList;
-
-        private bool _bHasCurveGraph;
-
-        public CReportBlockInfoCollection BlockInfoList
+        public enum eValueLocation
         {
-            get { return _blockInfoList; }
+            RightOfLabel = 0, //标签右邻单元格右侧
+            RightOfLabelCell,  //标签右邻单元格
+            RightCellOfLabelCell,  //标签右侧同行单元格
+            DownCellOfLabelCell  //标签下侧同列单元格
         }
 
-        public bool HasCurveGraph
+        public enum eValueType
         {
-            get { return _bHasCurveGraph; }
+            Normal_Text = 0,  //正常文本
+            MultiHole_Text,  //多个孔
+            Count_Text,      //批次统计
+            Normal_Graph,   //曲线
+            Range_Graph
         }
 
-        public BookMarksCollection()
+        private int _tableIndex = -1; //位于第几张表
+        public int TableIndex
         {
-            _bHasCurveGraph = false;
-            _bookMarkItems = new List<BookMarkItem>();
-            _blockInfoList = new CReportBlockInfoCollection();
+            get { return _tableIndex; }
+            set { _tableIndex = value; }
         }
 
-        public int IndexOf(BookMarkItem item)
+        private int _rowIndex = -1; //位于第几行
+        public int RowIndex
         {
-            return _bookMarkItems.IndexOf(item);
+            get { return _rowIndex; }
+            set { _rowIndex = value; }
         }
 
-        public BookMarkItem this[int nIndex]
+        private int _colIndex = -1;  //位于第几列
+        public int ColIndex
         {
-            get
+            get { return _colIndex; }
+            set { _colIndex = value; }
+        }
+
+        private int _pageNum = -1; //第几页
+        public int PageNum
+        {
+            get { return _pageNum; }
+            set { _pageNum = value; }
+        }
+
+        private string _bookMark = "";  //书签
+        public string BookMark
+        {
+            get { return _bookMark; }
+            set
             {
-                if ( false == IsIndexValid(nIndex) )
+                if (_bookMark != value)
                 {
-                    return null;
+                    _bookMark = value;
+                    OnPropertyChanged("BookMark");
                 }
-
-                return _bookMarkItems[nIndex];
             }
         }
 
-        public bool IsIndexValid(int nIndex)
+        private string _otherName = "";  //模版中的其他名称
+        public string OtherName
         {
-            if (null == _bookMarkItems)
+            get { return _otherName;}
+            set
             {
-                return false;
+                if (_otherName != value)
+                {
+                    _otherName = value;
+                    OnPropertyChanged("OtherName");
+                }
             }
-
-            if (0 > nIndex || _bookMarkItems.Count <= nIndex)
-            {
-                return false;
-            }
-
-            return true;
         }
 
-        public void Sort()
+        private string _strText = ""; //模版值
+        public string Text
         {
-            if (null == _bookMarkItems || 1 >= _bookMarkItems.Count)
+            get { return _strText; }
+            set { _strText = value; }
+        }
+
+        private string _paraName = ""; //参数名称
+        public string ParaName
+        {
+            get { return _paraName; }
+            set
+            {
+                if (_paraName != value)
+                {
+                    _paraName = value;
+                    OnPropertyChanged("ParaName");
+                }
+            }
+        }
+
+        private string _innerParaName = ""; //内部参数名称
+        public string InnerParaName
+        {
+            get { return _innerParaName; }
+        }
+
+        private eValueLocation _valueLocation; //标签单元格数据位置
+        public eValueLocation ValueLocation
+        {
+            get { return _valueLocation; }
+            set { _valueLocation = value; }
+        }
+
+        private eValueType _valueType; //数据类型
+        public eValueType ValueType
+        {
+            get { return _valueType; }
+            set { _valueType = value; }
+        }
+
+        public BookMarkItem()
+        {}
+        public BookMarkItem(string strBookMark, bool bIsInCell)
+        {
+            _bookMark = strBookMark;
+            if (!IsBookMarkHeaderValid(strBookMark, bIsInCell))
             {
                 return;
             }
 
-            _bookMarkItems.Sort(new BookMarkComparer());
-        }
-
-        public void SaveToXml(System.Xml.XmlDocument xmldoc,
-            System.Xml.XmlElement root)
-        {
-            if (null == _bookMarkItems || 0 == _bookMarkItems.Count)
+            char[] split = new char[] {'_', '_', '_'};
+            string[] splitWordsArray = strBookMark.Split(split);
+            if(3 > splitWordsArray.Length )
             {
                 return;
             }
-
-            System.Xml.XmlElement bookMarkName = xmlHelper.GetElement(root, "BookMarkItems");
-            if (null == bookMarkName)
+            _innerParaName = splitWordsArray[2];
+            if (4 == splitWordsArray.Length)
             {
-                bookMarkName = xmldoc.CreateElement("BookMarkItems");
-                root.AppendChild(bookMarkName);
+                if ("R" == splitWordsArray[3])
+                {
+                    _valueLocation = eValueLocation.RightCellOfLabelCell;
+                }
+                if ("D" == splitWordsArray[3] || "DM" == splitWordsArray[3])
+                {
+                    _valueLocation = eValueLocation.DownCellOfLabelCell;
+                    _valueType = ("D" == splitWordsArray[3] ? eValueType.Normal_Text : eValueType.MultiHole_Text);
+                }
             }
             else
             {
-                bookMarkName.RemoveAll();
-            }
-
-            foreach (BookMarkItem item in _bookMarkItems)
-            {
-                item.SaveToXml(xmldoc, bookMarkName);
+                _valueLocation = bIsInCell ? eValueLocation.RightOfLabelCell : eValueLocation.RightOfLabel;
             }
         }
-
-        public void LoadFromXml(System.Xml.XmlElement root)
+        private bool IsBookMarkHeaderValid(string strBookMark, bool bIsInCell)
         {
-            System.Xml.XmlElement bookmarRoot
-                = xmlHelper.GetElement(root, "BookMarkItems");
-            if (null == bookmarRoot)
+            if ((bIsInCell && strBookMark.StartsWith("IXREMEX_T"))
+                || (!bIsInCell && strBookMark.StartsWith("IXREMEX_P")))
             {
-                return;
-            }
-
-            System.Xml.XmlNodeList nodes = bookmarRoot.GetElementsByTagName("BookMark");
-            if (0 == nodes.Count)
-            {
-                return;
-            }
-
-            Clear();
-
-            foreach (System.Xml.XmlNode Node in nodes)
-            {
-                BookMarkItem item = new BookMarkItem();
-                item.LoadFromXml(Node as System.Xml.XmlElement);
-                Add(item);
-            }
-        }
-
-        public void UpdateBlockInfoList()
-        {
-            if (null == _blockInfoList)
-            {
-                return;
-            }
-
-            _blockInfoList.Clear();
-
-            if ( null == _bookMarkItems || 0 >= _bookMarkItems.Count )
-            {
-                return;
-            }
-
-            foreach ( BookMarkItem item in _bookMarkItems )
-            {
-                _blockInfoList.Add(item);
-            }
-        }
-
-        public bool HasCountBookMarkItem()
-        {
-            foreach ( BookMarkItem item in _bookMarkItems )
-            {
-                if ( BookMarkItem.eValueType.Count_Text == item.ValueType )
-                {
-                    return true;
-                }
+                return true;
             }
             return false;
         }
-
-        #region ICollection<BookMarkItem> 成员
-        public void Add(BookMarkItem item)
+        public BookMarkItem(BookMarkItem otherItem)
         {
-            if (null == _bookMarkItems || null == item)
+            if (null == otherItem)
             {
                 return;
             }
-
-            if ( BookMarkItem.eValueType.Normal_Graph == item.ValueType )
-            {
-                _bHasCurveGraph = true;
-            }
-
-            if (false == Contains(item))
-            {
-                _bookMarkItems.Add(item.CloneTo());
-            }
-            else
-            {
-                int nIndex = _bookMarkItems.IndexOf(item);
-                if ( -1 == nIndex )
-                {
-                    return;
-                }
-                _bookMarkItems[nIndex].Copy(item);
-                item = null;
-            }
+            _tableIndex = otherItem.TableIndex;
+            _rowIndex = otherItem.RowIndex;
+            _colIndex = otherItem.ColIndex;
+            _pageNum = otherItem.PageNum;
+            _bookMark = otherItem.BookMark;
+            _innerParaName = otherItem.InnerParaName;
+            _paraName = otherItem.ParaName;
+            _otherName = otherItem.OtherName;
+            _strText = otherItem.Text;
+            _valueLocation = otherItem.ValueLocation;
+            _valueType = otherItem.ValueType;
         }
 
-        public void Clear()
+        public void Copy(BookMarkItem otherItem)
         {
-            if (null != _bookMarkItems)
-            {
-                _bookMarkItems.Clear();
-            }
-
-            _blockInfoList.Clear();
-            _bHasCurveGraph = false;
-        }
-
-        public bool Contains(BookMarkItem item)
-        {
-            if (null == _bookMarkItems)
-            {
-                return false;
-            }
-
-            return _bookMarkItems.Contains(item);
-        }
-
-        public void CopyTo(BookMarkItem[] array, int arrayIndex)
-        {
-            if (null == _bookMarkItems)
+            if (null == otherItem)
             {
                 return;
             }
-
-            if (array.Length < arrayIndex + _bookMarkItems.Count)
-            {
-                throw new System.IO.InternalBufferOverflowException();
-            }
-
-            _bookMarkItems.CopyTo(array, arrayIndex);
+            _tableIndex = otherItem.TableIndex;
+            _rowIndex = otherItem.RowIndex;
+            _colIndex = otherItem.ColIndex;
+            _pageNum = otherItem.PageNum;
+            _bookMark = otherItem.BookMark;
+            _innerParaName = otherItem.InnerParaName;
+            _paraName = otherItem.ParaName;
+            _otherName = otherItem.OtherName;
+            _strText = otherItem.Text;
+            _valueLocation = otherItem.ValueLocation;
+            _valueType = otherItem.ValueType;
         }
 
-        public int Count
+        public BookMarkItem CloneTo()
         {
-            get 
-            {
-                if (null != _bookMarkItems)
-                {
-                    return _bookMarkItems.Count;
-                }
-                return 0;
-            }
+            return new BookMarkItem(this);
         }
 
-        public bool IsReadOnly
+        public bool IsValid()
         {
-            get { return false; }
-        }
-
-        public bool Remove(BookMarkItem item)
-        {
-            if (null == _bookMarkItems)
+            if (string.IsNullOrEmpty(_bookMark))
             {
                 return false;
             }
-
-            return _bookMarkItems.Remove(item);
+            if (eValueType.Normal_Graph == _valueType || eValueType.Range_Graph == _valueType)
+            {
+                return true;
+            }
+            if (string.IsNullOrEmpty(_innerParaName) || string.IsNullOrEmpty(_paraName))
+            {
+                return false;
+            }
+            return true;
         }
 
-        #endregion
-
-        #region IEnumerable<BookMarkItem> 成员
-
-        public System.Collections.Generic.IEnumerator<BookMarkItem> GetEnumerator()
+        public void SaveToXml(XmlDocument xmldoc, XmlElement root)
         {
-            foreach ( BookMarkItem item in _bookMarkItems )
-            {
-                yield return item;
-            }
+            XmlElement itemRoot = xmldoc.CreateElement("BookMark");
+            itemRoot.SetAttribute("Name", _bookMark);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "InnerParaName", _innerParaName);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "ParaName", _paraName);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "OtherName", _otherName);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "Value", _strText);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "PageTableIndex", _tableIndex);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "RowIndex", _rowIndex);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "ColumnIndex", _colIndex);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "ValueLocation", (int)_valueLocation);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "PageNum", _pageNum);
+            xmlHelper.CreateElement(xmldoc, itemRoot, "ValueType", (int)_valueType);
+
+            root.AppendChild(itemRoot);
         }
 
-        #endregion
-
-        #region IEnumerable 成员
-
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        public void LoadFromXml(XmlElement root)
         {
-            foreach (BookMarkItem item in _bookMarkItems)
-            {
-                yield return item;
-            }
+            _bookMark = root.GetAttribute("Name");
+            xmlHelper.GetElementValue(root, "InnerParaName", out _innerParaName);
+            xmlHelper.GetElementValue(root, "ParaName", out _paraName);
+            xmlHelper.GetElementValue(root, "OtherName", out _otherName);
+            xmlHelper.GetElementValue(root, "Value", out _strText);
+            xmlHelper.GetElementValue(root, "PageTableIndex", out _tableIndex);
+            xmlHelper.GetElementValue(root, "RowIndex", out _rowIndex);
+            xmlHelper.GetElementValue(root, "ColumnIndex", out _colIndex);
+            int valueLocation = -1;
+            xmlHelper.GetElementValue(root, "ValueLocation", out valueLocation);
+            _valueLocation = (eValueLocation)valueLocation;
+            xmlHelper.GetElementValue(root, "PageNum", out _pageNum);
+            int pageNum = 0;
+            xmlHelper.GetElementValue(root, "ValueType", out pageNum);
+            _valueType = (eValueType)pageNum;
         }
-
-        #endregion
-    }
-
-    public class BookMarkComparer : System.Collections.Generic.IComparer<BookMarkItem>
-    {
-        public BookMarkComparer()
+        public override bool Equals(object obj)
         {
-            
+            if (null == obj)
+            {
+                return false;
+            }
+            return Equals(obj as BookMarkItem);
         }
-
-        #region IComparer<BookMarkItem> 成员
-        public int Compare(BookMarkItem x, BookMarkItem y)
+        public bool Equals(BookMarkItem others)
         {
-            if ((null == x) && (null == y)) return 0;
-            else if (null == x) return 1;
-            else if (null == y) return -1;
-
-            if (-1 != x.PageNum && -1 != y.PageNum)
+            if (null == (object)others)
             {
-                if (x.PageNum != y.PageNum)
-                {
-                    return ( x.PageNum < y.PageNum ) ? -1 : 1;
-                }
-
-                return 0;
+                return false;
             }
-
-            if (x.PageNum != y.PageNum)
-            {
-                return (x.PageNum < y.PageNum) ? 1 : -1;
-            }
-
-            if (x.TableIndex != y.TableIndex)
-            {
-                return (x.TableIndex < y.TableIndex) ? -1 : 1;
-            }
-
-            if (x.RowIndex != y.RowIndex)
-            {
-                return (x.RowIndex < y.RowIndex) ? -1 : 1;
-            }
-            if (x.ColIndex != y.ColIndex)
-            {
-                return (x.ColIndex < y.ColIndex) ? -1 : 1;
-            }
-
-            return 0;
-
+            return (_bookMark == others.BookMark
+                && _paraName == others.ParaName);
         }
-        #endregion
+
+        public static bool operator ==(BookMarkItem leftItem, BookMarkItem rightItem)
+        {
+            if (null == (object)leftItem && null == (object)rightItem)
+            {
+                return true;
+            }
+            if (null == (object)leftItem || null == (object)rightItem)
+            {
+                return false;
+            }
+            return leftItem.Equals(rightItem);
+        }
+
+        public static bool operator !=(BookMarkItem leftItem, BookMarkItem rightItem)
+        {
+            return (!(leftItem == rightItem));
+        }
+        public override string ToString()
+        {
+            return string.Format("内部名称:{0},参数名称:{1},标签名称:{2},页码:{3:D},表-{4:D},单元格({5:D},{6:D})",
+                _innerParaName, _paraName, _otherName, _pageNum,
+                _tableIndex, _rowIndex, _colIndex);
+        }
+        public event PropertyChangedEventHandler PropertyChanged;
+        private void OnPropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler handler = PropertyChanged;
+            if (null != handler)
+            {
+                handler(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
     }
 }
