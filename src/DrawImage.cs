@@ -96,6 +96,7 @@ namespace GarroRa
                             }
                         }
                     }
+                    pen.Dispose();
                     backBufferGraphics.Flush();
                     backBufferGraphics.Dispose();
                 }
@@ -364,6 +365,7 @@ namespace GarroRa
                         string strrealvalue = holelinelst[Math.Min(startIndex + linecnt, holelinelst.Count) - 1].DeepValue.ToString("0.00");
                         System.Drawing.Font font = new System.Drawing.Font("SimSun", 9); // SimSun 改善 指定字体在绘制时的显示效果
                         backBufferGraphics.DrawString(strrealvalue, font, System.Drawing.Brushes.Black, ptlst[linecnt - 1]);
+                        font.Dispose();
                     }
                     ptlst = null;
                     backBufferGraphics.Flush();
@@ -463,6 +465,7 @@ namespace GarroRa
                 }
                 backBufferGraphics.DrawLine(whitepen, new PointF(0, i * dValue), new PointF(ImgWidth, i * dValue));
             }
+            whitepen.Dispose();
             whitepen = null;
         }
 
@@ -532,6 +535,7 @@ namespace GarroRa
                     break;
                 backBufferGraphics.DrawLine(whitepen, new System.Drawing.Point(cmvalue, 0), new System.Drawing.Point(cmvalue, ImgHeight));
             }
+            whitepen.Dispose();
             whitepen = null;
         }
 
@@ -990,10 +994,13 @@ namespace GarroRa
                             index++;
                         }
                     }
-                    localpen = new System.Drawing.Pen(new System.Drawing.SolidBrush(ShareElement.ConvertClr(App.DisplaySetting.ClrVoiceT)), App.PrintContentInfo.LineWidth);
+                    System.Drawing.SolidBrush localbrush = new System.Drawing.SolidBrush(ShareElement.ConvertClr(App.DisplaySetting.ClrVoiceT));
+                    localpen = new System.Drawing.Pen(localbrush, App.PrintContentInfo.LineWidth);
                     backBufferGraphics.DrawLines(localpen, tracelst);
                     
                     tracelst = null;
+                    localpen.Dispose();
+                    localbrush.Dispose();
                     localpen = null;
                 }
             }
@@ -1147,6 +1154,7 @@ namespace GarroRa
                                 new System.Drawing.PointF(nAlignX, fTimes));
                         }
                     }
+                    font.Dispose();
                     backBufferGraphics.Flush();
                     backBufferGraphics.Dispose();
                 }
@@ -1308,6 +1316,8 @@ namespace GarroRa
 
                     markYPos -= (int)szScaleValue.Height;
                     backBufferGraphics.DrawString("mm", font, System.Drawing.Brushes.Black, new System.Drawing.Point(2, markYPos), psf);
+                    linePen.Dispose();
+                    font.Dispose();
                     
                     backBufferGraphics.Flush();
                     backBufferGraphics.Dispose();
@@ -1359,6 +1369,7 @@ namespace GarroRa
                     // 绘制主线轨迹
                     System.Drawing.Pen zhupen = new System.Drawing.Pen(System.Drawing.Color.Black, 2);
                     backBufferGraphics.DrawLine(zhupen, new System.Drawing.PointF((float)ztline, 1), new System.Drawing.PointF((float)ztline, ImgHeigth - 1));
+                    zhupen.Dispose();
                     zhupen = null;
 
 
@@ -1448,6 +1459,7 @@ namespace GarroRa
                     // 绘制主线轨迹                    
                     System.Drawing.Pen zhupen = new System.Drawing.Pen(System.Drawing.Color.Black, 2);
                     backBufferGraphics.DrawLine(zhupen, new System.Drawing.Point(dstX, 1), new System.Drawing.Point(dstX, ImgHeigth - 1));
+                    zhupen.Dispose();
                     zhupen = null;
 
                     //绘制直径曲线
@@ -1598,6 +1610,8 @@ namespace GarroRa
                         sTickPos = (int)(fStep * nRuleStep / (IsDouble ? 1 : 2) - szScaleValue.Width / 2.0f); // IsDouble ? 绘制右侧范围 ：绘制左侧范围
                         backBufferGraphics.DrawString(sRulerName, font, System.Drawing.Brushes.Black, new System.Drawing.Point(sTickPos, markYPos), psf); //起始位置
                     }
+                    linePen.Dispose();
+                    font.Dispose();
 
                     backBufferGraphics.Flush();
                     backBufferGraphics.Dispose();
@@ -1648,6 +1662,7 @@ namespace GarroRa
                     // 绘制主线轨迹                    
                     System.Drawing.Pen zhupen = new System.Drawing.Pen(System.Drawing.Color.Black, 2);
                     backBufferGraphics.DrawLine(zhupen, new System.Drawing.Point(dstX, 1), new System.Drawing.Point(dstX, ImgHeigth - 1));
+                    zhupen.Dispose();
                     zhupen = null;
 
                     //绘制直径曲线
@@ -1801,6 +1816,8 @@ namespace GarroRa
                         sTickPos = (int)(fStep * nRuleStep / (IsDouble ? 1 : 2) - szScaleValue.Width / 2.0f); // IsDouble ? 绘制右侧范围 ：绘制左侧范围
                         backBufferGraphics.DrawString(sRulerName, font, System.Drawing.Brushes.Black, new System.Drawing.Point(sTickPos, markYPos), psf); //起始位置
                     }
+                    linePen.Dispose();
+                    font.Dispose();
 
                     backBufferGraphics.Flush();
                     backBufferGraphics.Dispose();
@@ -1838,6 +1855,7 @@ namespace GarroRa
                 if (fEmSize <= 5)
                     break;
 
+                font.Dispose();
                 font = null;
                 fEmSize -= 0.5f;
                 font = new System.Drawing.Font("SimSun", fEmSize);
@@ -1847,12 +1865,14 @@ namespace GarroRa
 
             while ((int)szScaleValues.Height > szDraw.Height && fEmSize > 5)
             {
+                font.Dispose();
                 font = null;
                 fEmSize -= 0.5f;
                 font = new System.Drawing.Font("SimSun", fEmSize);
                 szScaleValues = backBufferGraphics.MeasureString(strScaleValue, font);
                 nRefVerTimes++;
             }
+            font.Dispose();
             font = null;
 
             return fEmSize;
