@@ -118,12 +118,12 @@ namespace GarroRa
                 ProfileDataCollections profileData = App.myAppFile.GetProfileDataByIndex(i);
                 if (profileData != null)
                 {
-                    UndoHelper.UndoPushType(1, profileData);
+                    UndoHelper.UndoPushType(UndoOrRedoType.ProfileData, profileData);
                 }
             }
-            UndoHelper.UndoPushType(1, App.DisplaySetting, App.DisplaySetting.IsExpAmplify, App.DisplaySetting.IsExpAmplify.GetType(), "IsExpAmplify");
-            UndoHelper.UndoPushType(1, App.DisplaySetting, App.DisplaySetting.ExpamplifyST, App.DisplaySetting.ExpamplifyST.GetType(), "ExpamplifyST");
-            UndoHelper.UndoPushType(1, App.DisplaySetting, App.DisplaySetting.ExpamlifyValue, App.DisplaySetting.ExpamlifyValue.GetType(), "ExpamlifyValue");
+            UndoHelper.UndoPushType(UndoOrRedoType.PropertyValue, App.DisplaySetting, App.DisplaySetting.IsExpAmplify, App.DisplaySetting.IsExpAmplify.GetType(), "IsExpAmplify");
+            UndoHelper.UndoPushType(UndoOrRedoType.PropertyValue, App.DisplaySetting, App.DisplaySetting.ExpamplifyST, App.DisplaySetting.ExpamplifyST.GetType(), "ExpamplifyST");
+            UndoHelper.UndoPushType(UndoOrRedoType.PropertyValue, App.DisplaySetting, App.DisplaySetting.ExpamlifyValue, App.DisplaySetting.ExpamlifyValue.GetType(), "ExpamlifyValue");
 
             UndoHelper.UndoBeginOrEndPush(false);
 

@@ -196,7 +196,7 @@ namespace GarroRa
                 return;
             }
             App.UndoOrRedo.UndoBeginOrEndPush(true);
-            App.UndoOrRedo.UndoPushType(1, pdc);
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.ProfileData, pdc);
             App.UndoOrRedo.UndoBeginOrEndPush(false);
             foreach (GridUnitItem item in listview.SelectedItems)
             {
@@ -303,7 +303,7 @@ namespace GarroRa
                 return;
             }
             App.UndoOrRedo.UndoBeginOrEndPush(true);
-            App.UndoOrRedo.UndoPushType(1, dst);
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.ProfileData, dst);
             App.UndoOrRedo.UndoBeginOrEndPush(false);
             for (int i = _copyStart + _headIndex; i < _copyStart + _headIndex + _copyCount; i++)
             {

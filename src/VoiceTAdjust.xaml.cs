@@ -125,10 +125,10 @@ namespace GarroRa
             {
                 ProfileDataCollections ProfileData = App.myAppFile.GetProfileDataByIndex(iIndex);
                 if (ProfileData != null)
-                    App.UndoOrRedo.UndoPushType(1, ProfileData);
+                    App.UndoOrRedo.UndoPushType(UndoOrRedoType.ProfileData, ProfileData);
             }
 
-            App.UndoOrRedo.UndoPushType(1, App.WaveHandleHelper, App.WaveHandleHelper.AmendTime, App.WaveHandleHelper.AmendTime.GetType(), "AmendTime");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.WaveHandleHelper, App.WaveHandleHelper.AmendTime, App.WaveHandleHelper.AmendTime.GetType(), "AmendTime");
             App.UndoOrRedo.UndoBeginOrEndPush(false);
 
             bool[] ProfileChecked = new bool[4];

@@ -97,9 +97,9 @@ namespace GarroRa
             {
                 ProfileDataCollections profileData = App.myAppFile.GetProfileDataByIndex(i);
                 if (profileData != null)
-                    App.UndoOrRedo.UndoPushType(1, profileData);
+                    App.UndoOrRedo.UndoPushType(UndoOrRedoType.ProfileData, profileData);
             }
-            App.UndoOrRedo.UndoPushType(1, App.WaveHandleHelper, App.WaveHandleHelper.AdjustSpeed, App.WaveHandleHelper.AdjustSpeed.GetType(), "AdjustSpeed");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.WaveHandleHelper, App.WaveHandleHelper.AdjustSpeed, App.WaveHandleHelper.AdjustSpeed.GetType(), "AdjustSpeed");
             App.UndoOrRedo.UndoBeginOrEndPush(false);
 
             App.myAppFile.AdjustSpeed(speed, true, speed, true);

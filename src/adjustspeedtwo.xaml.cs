@@ -84,15 +84,15 @@ namespace GarroRa
             {
                 ProfileDataCollections profileData = App.myAppFile.GetProfileDataByIndex(i);
                 if (profileData != null)
-                    App.UndoOrRedo.UndoPushType(1, profileData);
+                    App.UndoOrRedo.UndoPushType(UndoOrRedoType.ProfileData, profileData);
             }
-            App.UndoOrRedo.UndoPushType(1, App.WaveHandleHelper, App.WaveHandleHelper.AdjustSpeed, App.WaveHandleHelper.AdjustSpeed.GetType(), "AdjustSpeed");
-            App.UndoOrRedo.UndoPushType(1, App.myAppFile.Analysizeres, _criticalDepthLast, App.myAppFile.Analysizeres.CriticalDepth.GetType(), "CriticalDepth");
-            App.UndoOrRedo.UndoPushType(1, App.myAppFile.Analysizeres, _bIsSameVelocityLast, App.myAppFile.Analysizeres.IsVelociySame.GetType(), "IsVelociySame");
-            App.UndoOrRedo.UndoPushType(1, App.myAppFile.Analysizeres, App.myAppFile.Analysizeres.AirVelocity, App.myAppFile.Analysizeres.AirVelocity.GetType(), "AirVelocity");
-            App.UndoOrRedo.UndoPushType(1, App.myAppFile.Analysizeres, App.myAppFile.Analysizeres.MudVelocity, App.myAppFile.Analysizeres.MudVelocity.GetType(), "MudVelocity");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.WaveHandleHelper, App.WaveHandleHelper.AdjustSpeed, App.WaveHandleHelper.AdjustSpeed.GetType(), "AdjustSpeed");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.myAppFile.Analysizeres, _criticalDepthLast, App.myAppFile.Analysizeres.CriticalDepth.GetType(), "CriticalDepth");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.myAppFile.Analysizeres, _bIsSameVelocityLast, App.myAppFile.Analysizeres.IsVelociySame.GetType(), "IsVelociySame");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.myAppFile.Analysizeres, App.myAppFile.Analysizeres.AirVelocity, App.myAppFile.Analysizeres.AirVelocity.GetType(), "AirVelocity");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.myAppFile.Analysizeres, App.myAppFile.Analysizeres.MudVelocity, App.myAppFile.Analysizeres.MudVelocity.GetType(), "MudVelocity");
 
-            App.UndoOrRedo.UndoPushType(1, App.myAppFile, App.myAppFile.VaildSampleLen, App.myAppFile.VaildSampleLen.GetType(), "VaildSampleLen");
+            App.UndoOrRedo.UndoPushType(UndoOrRedoType.PropertyValue, App.myAppFile, App.myAppFile.VaildSampleLen, App.myAppFile.VaildSampleLen.GetType(), "VaildSampleLen");
 
             App.UndoOrRedo.UndoBeginOrEndPush(false);
             bool bAirChange = !MyMath.Equal(airSpeed, lastAirSpeed);
