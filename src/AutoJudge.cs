@@ -157,9 +157,9 @@ namespace GarroRa
             long i;
             float Sumx;
             float Sumy;
-            float SumxySumxSumy;
+            float Sumxy;
             float SumxSumx;
-            SumxySumxSumy = 0;
+            Sumxy = 0;
             float n = L1 - L0 + 1;
             Sumx = 0;
             Sumy = 0;
@@ -169,10 +169,10 @@ namespace GarroRa
                 Sumx += i;
                 Sumy += sour[i];
                 SumxSumx += i * i;
-                SumxySumxSumy += sour[i] * i;
+                Sumxy += sour[i] * i;
             }
             if (Math.Abs(n * SumxSumx - Sumx * Sumx) > 0.000001)
-                A = (n * SumxySumxSumy - Sumx * Sumy) / COMPARE_ZERO(n * SumxSumx - Sumx * Sumx);
+                A = (n * Sumxy - Sumx * Sumy) / COMPARE_ZERO(n * SumxSumx - Sumx * Sumx);
             else
                 A = 10000000000;
             b = (Sumy - A * Sumx) / n;

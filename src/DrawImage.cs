@@ -411,8 +411,8 @@ namespace GarroRa
         /// <param name="backBufferGraphics"></param>
         private static void DrawGridLine(System.Drawing.Graphics backBufferGraphics, double dstep, int Realdeepcount, int ImgWidth, int ImgHeight, double maxValueH, bool isDouble = false,int gridcount_H = 4)
         {
-            System.Drawing.Pen whitepen = new System.Drawing.Pen(System.Drawing.Color.Gray, 1);
-            whitepen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+            System.Drawing.Pen gridPen = new System.Drawing.Pen(System.Drawing.Color.Gray, 1);
+            gridPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
             int wl = isDouble ? 2 : 1;
             double hl = ImgWidth * 1.0 / wl;
 
@@ -432,7 +432,7 @@ namespace GarroRa
                 for (int i = 1; i < gridcount_H; i++)
                 {
                     vvpos = isDouble && n == 0 ? xpos + hl - i * vstep : xpos + i * vstep;
-                    backBufferGraphics.DrawLine(whitepen, new PointF((float)vvpos, 1), new PointF((float)vvpos, ImgHeight - 1));
+                    backBufferGraphics.DrawLine(gridPen, new PointF((float)vvpos, 1), new PointF((float)vvpos, ImgHeight - 1));
                 }
             }
             
@@ -463,10 +463,10 @@ namespace GarroRa
                 {
                     continue;
                 }
-                backBufferGraphics.DrawLine(whitepen, new PointF(0, i * dValue), new PointF(ImgWidth, i * dValue));
+                backBufferGraphics.DrawLine(gridPen, new PointF(0, i * dValue), new PointF(ImgWidth, i * dValue));
             }
-            whitepen.Dispose();
-            whitepen = null;
+            gridPen.Dispose();
+            gridPen = null;
         }
 
         /// <summary>
@@ -475,8 +475,8 @@ namespace GarroRa
         /// <param name="backBufferGraphics"></param>
         private static void DrawGridLine2(System.Drawing.Graphics backBufferGraphics, int chnnNum, double dstep, int Realdeepcount, int picW, int ImgWidth, int ImgHeight, int maxValueH, int gridcount_H = 4)
         {
-            System.Drawing.Pen whitepen = new System.Drawing.Pen(System.Drawing.Color.Gray, 1);
-            whitepen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+            System.Drawing.Pen gridPen = new System.Drawing.Pen(System.Drawing.Color.Gray, 1);
+            gridPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 
             int pic_sum_loops = (int)(Realdeepcount * 100 * 1.0 / 1000 + 0.5);
             if (pic_sum_loops == 0)
@@ -506,7 +506,7 @@ namespace GarroRa
                 {
                     continue;
                 }
-                backBufferGraphics.DrawLine(whitepen, new PointF(0, tmpValue), new PointF(ImgWidth, tmpValue));
+                backBufferGraphics.DrawLine(gridPen, new PointF(0, tmpValue), new PointF(ImgWidth, tmpValue));
             }
 
             // Gird Line-Y
@@ -533,10 +533,10 @@ namespace GarroRa
                 cmvalue = (chnnNum % 2 == 0) ? startline - i * vLineCount : startline + i * vLineCount;
                 if (cmvalue < 0 || cmvalue > ImgWidth)
                     break;
-                backBufferGraphics.DrawLine(whitepen, new System.Drawing.Point(cmvalue, 0), new System.Drawing.Point(cmvalue, ImgHeight));
+                backBufferGraphics.DrawLine(gridPen, new System.Drawing.Point(cmvalue, 0), new System.Drawing.Point(cmvalue, ImgHeight));
             }
-            whitepen.Dispose();
-            whitepen = null;
+            gridPen.Dispose();
+            gridPen = null;
         }
 
         /// <summary>
@@ -1362,8 +1362,8 @@ namespace GarroRa
                         DrawGridLine(backBufferGraphics, fstep, deepcount, ImgWidth, ImgHeigth, App.DisplaySetting.MaxRadiu, true);
                     }
 
-                    double pix_per_value = (App.DisplaySetting.MaxRadiu) / (ImgWidth * 1.0 / 2);
-                    double pix_per_Hvalue = orginDeep / ImgHeigth;
+                    double valuePerPixel = (App.DisplaySetting.MaxRadiu) / (ImgWidth * 1.0 / 2);
+                    double depthPerPixel = orginDeep / ImgHeigth;
                     double ztline = ImgWidth * 1.0 / 2;
 
                     // 绘制主线轨迹
@@ -1390,8 +1390,8 @@ namespace GarroRa
                             EccentricityData eccdata = EccLst[i];
                             if (eccdata.IsVaild)
                             {
-                                valueD = System.Convert.ToInt32(eccdata.Eccentricity / pix_per_value + ztline + 0.5);
-                                valueE = System.Convert.ToInt32((eccdata.DeepValue - dstart) / pix_per_Hvalue + 0.5);
+                                valueD = System.Convert.ToInt32(eccdata.Eccentricity / valuePerPixel + ztline + 0.5);
+                                valueE = System.Convert.ToInt32((eccdata.DeepValue - dstart) / depthPerPixel + 0.5);
                                 ptlst[realindex] = new System.Drawing.Point(valueD, valueE);
                                 realindex++;
                             }
@@ -1449,13 +1449,13 @@ namespace GarroRa
                         DrawGridLine(backBufferGraphics, fstep, deepcount, ImgWidth, ImgHeigth, App.DisplaySetting.MaxRadiu * 2, false);
                     }
 
-                    double pix_per_value = (App.DisplaySetting.MaxRadiu * 2d) / ImgWidth;
-                    double pix_per_Hvalue = orginDeep / ImgHeigth;
+                    double valuePerPixel = (App.DisplaySetting.MaxRadiu * 2d) / ImgWidth;
+                    double depthPerPixel = orginDeep / ImgHeigth;
                     double ztline = 0d;
 
                     int dstX = 0;
                     
-                    dstX = (int)(desDimeter / pix_per_value + ztline + 0.5);
+                    dstX = (int)(desDimeter / valuePerPixel + ztline + 0.5);
                     // 绘制主线轨迹                    
                     System.Drawing.Pen zhupen = new System.Drawing.Pen(System.Drawing.Color.Black, 2);
                     backBufferGraphics.DrawLine(zhupen, new System.Drawing.Point(dstX, 1), new System.Drawing.Point(dstX, ImgHeigth - 1));
@@ -1479,8 +1479,8 @@ namespace GarroRa
                             EccentricityData eccdata = EccLst[i];
                             if (eccdata.IsVaild)
                             {
-                                valueD = System.Convert.ToInt32(eccdata.Diameter / pix_per_value + ztline + 0.5);
-                                valueE = System.Convert.ToInt32((eccdata.DeepValue - dstart) / pix_per_Hvalue + 0.5);
+                                valueD = System.Convert.ToInt32(eccdata.Diameter / valuePerPixel + ztline + 0.5);
+                                valueE = System.Convert.ToInt32((eccdata.DeepValue - dstart) / depthPerPixel + 0.5);
                                 ptlst[realindex] = new System.Drawing.Point(valueD, valueE);
                                 realindex++;
                             }
@@ -1652,12 +1652,12 @@ namespace GarroRa
                         DrawGridLine(backBufferGraphics, fstep, deepcount, ImgWidth, ImgHeigth, App.DisplaySetting.MaxRadiu * 2, false);
                     }
                         
-                    double pix_per_value = (fMaxDia - fMinDia) / ImgWidth;
-                    double pix_per_Hvalue = orginDeep / ImgHeigth;
+                    double valuePerPixel = (fMaxDia - fMinDia) / ImgWidth;
+                    double depthPerPixel = orginDeep / ImgHeigth;
                     double ztline = 0d;
 
                     int dstX = 0;
-                    dstX = (int)((desDimeter - fMinDia) / pix_per_value + ztline + 0.5);
+                    dstX = (int)((desDimeter - fMinDia) / valuePerPixel + ztline + 0.5);
 
                     // 绘制主线轨迹                    
                     System.Drawing.Pen zhupen = new System.Drawing.Pen(System.Drawing.Color.Black, 2);
@@ -1682,8 +1682,8 @@ namespace GarroRa
                             EccentricityData eccdata = EccLst[i];
                             if (eccdata.IsVaild)
                             {
-                                valueD = System.Convert.ToInt32(((bXOrientation?eccdata.DiameterX:eccdata.DiameterY) - fMinDia) / pix_per_value + ztline + 0.5);
-                                valueE = System.Convert.ToInt32((eccdata.DeepValue - dstart) / pix_per_Hvalue + 0.5);
+                                valueD = System.Convert.ToInt32(((bXOrientation?eccdata.DiameterX:eccdata.DiameterY) - fMinDia) / valuePerPixel + ztline + 0.5);
+                                valueE = System.Convert.ToInt32((eccdata.DeepValue - dstart) / depthPerPixel + 0.5);
                                 ptlst[realindex] = new System.Drawing.Point(valueD, valueE);
                                 realindex++;
                             }

@@ -154,7 +154,7 @@ namespace GarroRa
                     float EndDeepValue = (float)(NowInDataL.TailIndex * App.myAppFile.ShiftStep);//这里读深度值 匹配
                     //画标尺
                     #region 画标尺
-                    HoleLineData Ltemp = lft.Find(KeyDown => KeyDown.Num == this.SelectedIndex);
+                    HoleLineData Ltemp = lft.Find(line => line.Num == this.SelectedIndex);
                     if (Ltemp != null && Ltemp.DeepValue >= beginDeepValue && Ltemp.DeepValue <= EndDeepValue)
                     {
                         double H = (Ltemp.DeepValue - beginDeepValue) / _deeppixelratio * _bitmapPixelY;
@@ -182,7 +182,7 @@ namespace GarroRa
                         }
 
                         //右边的
-                        HoleLineData Rtemp = rlt.Find(KeyDown => KeyDown.Num == this.SelectedIndex);
+                        HoleLineData Rtemp = rlt.Find(line => line.Num == this.SelectedIndex);
                         if (Rtemp != null && Rtemp.DeepValue >= beginDeepValue && Rtemp.DeepValue <= EndDeepValue)
                         {
                             temp = GetFormattedText(Rtemp.HoleLineM.ToString("0.00"), FlowDirection.LeftToRight);

@@ -48,19 +48,19 @@ namespace GarroRa
             string subKeyName)
         {
             // Every key opened here is closed on each return path.
-            RegistryKey rkOffice2016 = rkOffice.OpenSubKey(subKeyName);
-            if (rkOffice2016 == null)
+            RegistryKey rkOfficeVersion = rkOffice.OpenSubKey(subKeyName);
+            if (rkOfficeVersion == null)
             {
                 return false;
             }
-            RegistryKey rkWordInstall = rkOffice2016.OpenSubKey(@"Word\InstallRoot");
+            RegistryKey rkWordInstall = rkOfficeVersion.OpenSubKey(@"Word\InstallRoot");
             if (rkWordInstall != null)
             {
                 rkWordInstall.Close();
-                rkOffice2016.Close();
+                rkOfficeVersion.Close();
                 return true;
             }
-            rkOffice2016.Close();
+            rkOfficeVersion.Close();
             return false;
         }
     }

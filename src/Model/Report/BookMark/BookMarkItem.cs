@@ -256,9 +256,9 @@ namespace GarroRa.Model.Report.BookMark
             xmlHelper.GetElementValue(root, "ValueLocation", out valueLocation);
             _valueLocation = (eValueLocation)valueLocation;
             xmlHelper.GetElementValue(root, "PageNum", out _pageNum);
-            int pageNum = 0;
-            xmlHelper.GetElementValue(root, "ValueType", out pageNum);
-            _valueType = (eValueType)pageNum;
+            int valueType = 0;
+            xmlHelper.GetElementValue(root, "ValueType", out valueType);
+            _valueType = (eValueType)valueType;
         }
         public override bool Equals(object obj)
         {

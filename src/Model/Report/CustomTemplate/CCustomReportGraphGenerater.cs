@@ -8,7 +8,7 @@ namespace GarroRa.Model.Report.CustomTemplate
         /// <summary>
         /// 备份打印内容
         /// </summary>
-        private PrintContentInfo _printCountInfoBk;
+        private PrintContentInfo _printContentInfoBk;
 
         /// <summary>
         /// 备份打印页信息
@@ -30,7 +30,7 @@ namespace GarroRa.Model.Report.CustomTemplate
         /// <param name="IsPrintTubeWiringGraph"></param>
         public CCustomReportGraphGenerater(bool IsPrintHoleLine, bool IsPrintGrayGraph, bool IsPrintTubeWiringGraph)
         {
-            _printCountInfoBk = new PrintContentInfo(App.PrintContentInfo);
+            _printContentInfoBk = new PrintContentInfo(App.PrintContentInfo);
             App.PrintContentInfo.SetCustomReportContentInfo(IsPrintHoleLine, IsPrintGrayGraph, IsPrintTubeWiringGraph);
 
             _printPageInfoBk = new PrintPageInfo(App.PrintPageInfo);
@@ -59,8 +59,8 @@ namespace GarroRa.Model.Report.CustomTemplate
         public void Finished()
         {
             // 还原PrintContentInfo
-            App.PrintContentInfo.Copy(_printCountInfoBk);
-            _printCountInfoBk = null;
+            App.PrintContentInfo.Copy(_printContentInfoBk);
+            _printContentInfoBk = null;
 
             // 还原PrintPageInfo
             App.PrintPageInfo.Copy(_printPageInfoBk);
