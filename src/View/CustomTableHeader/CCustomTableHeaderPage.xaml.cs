@@ -63,7 +63,7 @@ namespace GarroRa.View.CustomTableHeader
         public void InitializedItemList()
         {
             int nTableHeaderColNum = PrintContentInfo.MaxTableHeaderColumnsNum;
-            for (int n = 0; n < 12; n++)
+            for (int n = 0; n < PrintContentInfo.MaxTableHeaderCount; n++)
             {
                 GridCellInfo item = new GridCellInfo
                 {
@@ -180,7 +180,7 @@ namespace GarroRa.View.CustomTableHeader
             int nTableHeaderColNum = PrintContentInfo.MaxTableHeaderColumnsNum;
             int nTableHeaderRowNum = PrintContentInfo.MaxTableHeaderRowsNum;
 
-            int nHeaderCount = Math.Min(12, PrintContentInfo.MaxTableHeaderCount);
+            int nHeaderCount = PrintContentInfo.MaxTableHeaderCount;
             for (int n = 0; n < nHeaderCount; n++)
             {
                 int nColumnIndex = n % nTableHeaderColNum;
@@ -224,7 +224,7 @@ namespace GarroRa.View.CustomTableHeader
             int nTableHeaderColNum = PrintContentInfo.MaxTableHeaderColumnsNum;
             int nTableHeaderRowNum = PrintContentInfo.MaxTableHeaderRowsNum;
 
-            int nHeaderCount = Math.Min(12, PrintContentInfo.MaxTableHeaderCount);
+            int nHeaderCount = PrintContentInfo.MaxTableHeaderCount;
             for (int n = 0; n < nHeaderCount; n++)
             {
                 int nColumnIndex = n % nTableHeaderColNum;
