@@ -613,7 +613,7 @@ namespace GarroRa
                 if (App.PrintContentInfo.IsPrintVoiceT)
                 {
                     DrawVoiceT(writerBitmap, objFile, ChnnNum, startDeepIndex, Realdeepcount,
-                        (int)(writerBitmap.PixelWidth), (int)(writerBitmap.PixelHeight), celllen);
+                        writerBitmap.PixelWidth, writerBitmap.PixelHeight, celllen);
                 }
 
                 // 加网格线
@@ -681,7 +681,7 @@ namespace GarroRa
             nOvalArea = nOvalArea > objFile.Machinepara.SampleLen ? nOvalArea : objFile.VaildSampleLen;
             float Interval = objFile.Machinepara.Interval;
             int oval = (nOvalArea + DelayCount) * 3;               // 与一个采样点对应的总点数（彩色图，使用三个字节）
-            int row = (int)(Realdeepcount);                        // 行数对应深度
+            int row = Realdeepcount;                        // 行数对应深度
             int tlen = row * oval;                                 // 深度对应的缓存区，使用一位数组记录
             byte[] bits = new byte[tlen];                          // 定义长度
             // Color ===> 分布在3个字节内
@@ -719,7 +719,7 @@ namespace GarroRa
                 DataElement dataele = dataElelst[i];
                 if (dataele.pDatas != null && dataele.IsVaild)
                 {
-                    index = (int)(dataele.Number - startDeepIndex);
+                    index = dataele.Number - startDeepIndex;
                     if (index < row && index >= 0)
                     {
                         float ival = objFile.Machinepara.Interval;
@@ -839,9 +839,9 @@ namespace GarroRa
             // 加载 生成的 图像
             WriteableBitmap writerBitmap = CreateWriteableBitmap(ImgWidth, ImgHeigth, DPIX, DPIY);
             writerBitmap.Lock();
-            if (((int)(oval / 3)) == ImgWidth && ((int)row) == ImgHeigth)
+            if ((oval / 3) == ImgWidth && row == ImgHeigth)
             {
-                writerBitmap.WritePixels(new Int32Rect(0, 0, (int)(oval / 3), (int)row), bits, oval, 0);
+                writerBitmap.WritePixels(new Int32Rect(0, 0, oval / 3, row), bits, oval, 0);
             }
             else {
                 byte[] newbits = null;
@@ -1125,7 +1125,7 @@ namespace GarroRa
                     for (int i = 0; i <= bg; i++)
                     {
                         fValue = (float)(fBigScale * i + startDeepIndex * dstep);
-                        nAlignY = (int)(i * bigHPixel);
+                        nAlignY = i * bigHPixel;
                         if (MyMath.LessThanEqual(nAlignY, ImgHeigth) && MyMath.LessThan(fValue, realvalue))
                         {
                             backBufferGraphics.DrawLine(pen, new System.Drawing.PointF(nAlignX - 5, nAlignY),
@@ -1228,7 +1228,7 @@ namespace GarroRa
                         if (!arrChnnShow[j])
                             continue;
 
-                        startPos = (int)(j - nChnnStart) * _rulerW;
+                        startPos = (j - nChnnStart) * _rulerW;
                         
                         //根据每个ruler窗口对应的深度数来确定图形大小
                         if (!App.PrintContentInfo.IsFixGridWidth)
@@ -1962,8 +1962,8 @@ namespace GarroRa
             int dstcell = 0;
             if (App.PrintContentInfo.RulerScaleIndex >= 0 && App.PrintContentInfo.RulerScaleIndex < 6)
             {
-                double _addwidth = (picW * 25.4 / 96.0);
-                double _pageheight = picH * 25.4 / 96.0;
+                double _addwidth = (picW * 25.4 / Resolution);
+                double _pageheight = picH * 25.4 / Resolution;
 
                 int[] combflags = new int[] { 20, 50, 100, 150, 200, 300 };
 
@@ -1978,7 +1978,7 @@ namespace GarroRa
 
 
                 //计算出该范围对应的图像的像素单位
-                picW = (int)(Math.Ceiling(_addwidth / 25.4 * 96));
+                picW = (int)(Math.Ceiling(_addwidth / 25.4 * Resolution));
 
                 return dstcell;
             }
