@@ -303,13 +303,13 @@ namespace GarroRa
 
                 m_AnalyzeExportInfo.PileType = (m_AnalyzeExportInfo.PileType > 1 || m_AnalyzeExportInfo.PileType < 0) ? 0 : m_AnalyzeExportInfo.PileType;
                 App.myAppFile.Analysizeres.HoleShape = App.myHoleTypes[m_AnalyzeExportInfo.PileType];
-                App.myAppFile.Experimentpara.Holedeep = Convert.ToSingle(m_AnalyzeExportInfo.PileLength);
+                App.myAppFile.Experimentpara.Holedeep = m_AnalyzeExportInfo.PileLength;
                 App.myAppFile.Experimentpara.HoleDiameter = m_AnalyzeExportInfo.DesDiameter;
-                App.myAppFile.Analysizeres.HoleCrestEleva = Convert.ToSingle(m_AnalyzeExportInfo.PileHeadH);
-                App.myAppFile.Analysizeres.HoleBottomEleva = Convert.ToSingle(m_AnalyzeExportInfo.PileBottomH);
-                App.myAppFile.Analysizeres.MudSurfaceToPortHole = Convert.ToSingle(m_AnalyzeExportInfo.MudSurfeToPortHole);
-                App.myAppFile.Analysizeres.TestLength = Convert.ToSingle(m_AnalyzeExportInfo.TestLength);
-                App.myAppFile.Analysizeres.SedimentThickness = Convert.ToSingle(m_AnalyzeExportInfo.Sedimentthickness);
+                App.myAppFile.Analysizeres.HoleCrestEleva = m_AnalyzeExportInfo.PileHeadH;
+                App.myAppFile.Analysizeres.HoleBottomEleva = m_AnalyzeExportInfo.PileBottomH;
+                App.myAppFile.Analysizeres.MudSurfaceToPortHole = m_AnalyzeExportInfo.MudSurfeToPortHole;
+                App.myAppFile.Analysizeres.TestLength = m_AnalyzeExportInfo.TestLength;
+                App.myAppFile.Analysizeres.SedimentThickness = m_AnalyzeExportInfo.Sedimentthickness;
                 App.myAppFile.Analysizeres.CastDate = m_AnalyzeExportInfo.AffusionDate;
                 App.myAppFile.ProjectInfoParameter.DetectDate = m_AnalyzeExportInfo.TestDate;
                 App.myAppFile.Experimentpara.TestStandard = combBoxStandard.Text;

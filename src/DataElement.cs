@@ -726,7 +726,7 @@ namespace GarroRa
             //降低了2.04V - 2.06V，有效数字最多是：4096 - 25
             for (int j = 0; j < ILength; j++)
             {
-                temp[j] = ((Int16)pDatas[j]) * 1.0f - _baseValue;
+                temp[j] = pDatas[j] * 1.0f - _baseValue;
             }
             for (int j = 0; j < tailen; j++)
             {

@@ -588,8 +588,8 @@ namespace GarroRa
                     {
                         for (int k = 0; k < mindatalen; k++)
                         {
-                            short absVal1 = (short)Math.Abs(DataEles1[j].pDatas[k]);
-                            short absVal2 = (short)Math.Abs(DataEles2[j].pDatas[k]);
+                            short absVal1 = Math.Abs(DataEles1[j].pDatas[k]);
+                            short absVal2 = Math.Abs(DataEles2[j].pDatas[k]);
                             // The sample with the larger magnitude wins and keeps its sign, and
                             // both channels take it: -300 and 200 both become -300.
                             middleValue = absVal1 > absVal2 ? DataEles1[j].pDatas[k] : DataEles2[j].pDatas[k];

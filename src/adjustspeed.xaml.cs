@@ -30,7 +30,7 @@ namespace GarroRa
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            if (!ShareElement.IsValid((DependencyObject)this))
+            if (!ShareElement.IsValid(this))
                 return;
             IsPressOK = true;
             Close();

@@ -132,7 +132,7 @@ namespace GarroRa
                 _mudSpeedBK = App.myAppFile.Analysizeres.MudVelocity;
             txtSpeed.Text = _airSpeedBK.ToString();
             txtMudV.Text = _mudSpeedBK.ToString();
-            txtAirV.Text = txtSpeed.Text.ToString();
+            txtAirV.Text = txtSpeed.Text;
 
             _maxDepth = App.myAppFile.Experimentpara.Holedeep;
             txtEndDepth.Text = _maxDepth.ToString();
