@@ -59,8 +59,8 @@ namespace GarroRa
             int _detaillength = 0;
             switch (_ifilever)
             {
-                case 1:
-                case 100:
+                case (int)eFileVersion.FILE_SOURCE_ONE:
+                case (int)eFileVersion.FILE_ANALIZED_ONE:
                     _detaillength = 275;
                     break;
                 default:
@@ -96,7 +96,7 @@ namespace GarroRa
             _printmode = bytes[270];
 			Default(false);
 
-            if (100 < _ifilever)
+            if ((int)eFileVersion.FILE_ANALIZED_ONE < _ifilever)
             {
                 _maxradius = BitConverter.ToSingle(bytes, 271);
                 _minradius = BitConverter.ToSingle(bytes, 275);
@@ -112,12 +112,12 @@ namespace GarroRa
                 _bIsVelocitySame = bytes[311] == 1 ? true : false; 
             }
 
-            if (104 <= _ifilever)
+            if ((int)eFileVersion.FILE_ANALIZED_FIVE <= _ifilever)
             {
                 _fMudSurfaceToPortHole = BitConverter.ToSingle(bytes, 312);                
                 _strProjectSite = Encoding.UTF8.GetString(bytes, 316, 80).TrimEnd('\0').TrimEnd(_split);
             }
-            if (105 <= _ifilever)
+            if ((int)eFileVersion.FILE_ANALIZED_SIX <= _ifilever)
             {
                 //气测的原始历史空气声速 20180622
                 _fSourceAirVelociy = BitConverter.ToSingle(bytes, 396);                

@@ -39,7 +39,7 @@ namespace GarroRa
         public void Initialized( byte[] bytes,int nFileVersion = 1)
         {
             int length = _segmentlength;
-            if (nFileVersion > 2)
+            if (nFileVersion > (int)eFileVersion.FILE_SOURCE_TWO)
             {
                 length += 70;//新版本参数长度为200
             }
@@ -64,7 +64,7 @@ namespace GarroRa
             _fwformat       = bytes[49];
             _teststandard = System.Text.Encoding.UTF8.GetString(bytes, 50, 80).TrimEnd('\0');
 
-            if (nFileVersion > 2)//新版本新加的字段
+            if (nFileVersion > (int)eFileVersion.FILE_SOURCE_TWO)//新版本新加的字段
             {
                 _collectDirect = bytes[_segmentlength];//130个字节以后是新加的字段
                 _isAdjustCompass = bytes[131];
