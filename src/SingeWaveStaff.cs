@@ -435,7 +435,7 @@ namespace GarroRa
                     if (ptv2.X >= _actualwidth)
                         ptv2.X = (float)(_actualwidth - 1);
 
-                    short p_ns = (short)(p_nl - 2048); 
+                    short p_ns = (short)(p_nl - _basevalue); 
                     ptv2.Y = (float)(_actualheight / 2 - p_ns * _pixelradioY * GainAmplitude);
                     if (isEnable)
                     {
@@ -491,12 +491,12 @@ namespace GarroRa
             for (int i = 0; i < len; i += N)
             {
                 int nmax = i;
-                float fmax = Math.Abs(CurrentSelDeep.pDatas[i] - 2048);
+                float fmax = Math.Abs(CurrentSelDeep.pDatas[i] - _basevalue);
                 for (int j = i; j < len && j < (i + N); ++j)
                 {
-                    if (fmax < Math.Abs(CurrentSelDeep.pDataOrg[j] - 2048))
+                    if (fmax < Math.Abs(CurrentSelDeep.pDataOrg[j] - _basevalue))
                     {
-                        fmax = Math.Abs(CurrentSelDeep.pDataOrg[j] - 2048);
+                        fmax = Math.Abs(CurrentSelDeep.pDataOrg[j] - _basevalue);
                         nmax = j;
                     }
                 }
@@ -545,7 +545,7 @@ namespace GarroRa
 
             System.Windows.Media.Pen pen1 = new System.Windows.Media.Pen(new SolidColorBrush(Colors.Red), 1);
             System.Windows.Media.Pen pen3 = new System.Windows.Media.Pen(new SolidColorBrush(Colors.Blue), 1);
-            System.Windows.Media.Brush yelBrush = new SolidColorBrush(Colors.Black);
+            System.Windows.Media.Brush blackBrush = new SolidColorBrush(Colors.Black);
 
             System.Windows.Point stP = new System.Windows.Point(0, 0);
             System.Windows.Point endP = new System.Windows.Point(_actualwidth, 0);
@@ -579,7 +579,7 @@ namespace GarroRa
                     {
                         endP.X = _actualwidth - endP.X;
                     }
-                    float fY = Math.Abs(CurrentSelDeep.pDataOrg[i] - 2048);
+                    float fY = Math.Abs(CurrentSelDeep.pDataOrg[i] - _basevalue);
                     endP.Y = fY * _pixelradioY * GainAmplitude;
                     if (isEnable)
                     {
@@ -602,11 +602,11 @@ namespace GarroRa
                     }
                     if (bExtremum)
                     {
-                        drawingContext.DrawEllipse(yelBrush, pen3, endP, 2f, 2f);
+                        drawingContext.DrawEllipse(blackBrush, pen3, endP, 2f, 2f);
                     }
                     if (bExtremumRange)
                     {
-                        drawingContext.DrawEllipse(yelBrush, pen1, endP, 2f, 2f);
+                        drawingContext.DrawEllipse(blackBrush, pen1, endP, 2f, 2f);
                     }
 
                     stP.X = endP.X;
@@ -617,7 +617,7 @@ namespace GarroRa
             }
             pen1 = null;
             pen3 = null;
-            yelBrush = null;
+            blackBrush = null;
             lstEP_M.Clear();
             lstEP_M = null;
             lstEP_OrigD = null;
@@ -768,7 +768,7 @@ namespace GarroRa
                     LI = i;
                     break;
                 }
-                int fAbs = Math.Abs(pData[i] - 2048);
+                int fAbs = Math.Abs(pData[i] - _basevalue);
                 if (fAbs < absLI)
                 {
                     LI = i;
@@ -789,7 +789,7 @@ namespace GarroRa
                     RI = i;
                     return;
                 }
-                int fAbs = Math.Abs(pData[i] - 2048);
+                int fAbs = Math.Abs(pData[i] - _basevalue);
                 if (fAbs < absRI)
                 {
                     RI = i;
@@ -827,10 +827,10 @@ namespace GarroRa
             if (bReserve)
             {
                 loc = maxI - 1;
-                minAbs = Math.Abs(pData[loc] - 2048);
+                minAbs = Math.Abs(pData[loc] - _basevalue);
                 for (int i = maxI - 1; i >= 0 && i >= (maxI - N); --i)
                 {
-                    float f = Math.Abs(pData[i] - 2048);
+                    float f = Math.Abs(pData[i] - _basevalue);
                     if (minAbs > f)
                     {
                         loc = i;
@@ -841,10 +841,10 @@ namespace GarroRa
             else
             {
                 loc = maxI + 1;
-                minAbs = Math.Abs(pData[loc] - 2048);
+                minAbs = Math.Abs(pData[loc] - _basevalue);
                 for (int i = maxI + 1; i < len && i <= (maxI + N); ++i)
                 {
-                    float f = Math.Abs(pData[i] - 2048);
+                    float f = Math.Abs(pData[i] - _basevalue);
                     if (minAbs > f)
                     {
                         loc = i;
