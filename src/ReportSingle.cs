@@ -224,7 +224,7 @@ namespace GarroRa
                         }
 
                         //只需要生成灰度图并且按序填入即可
-                        GeneraterGaryPage(_appFileTmp, i == _lstFileTmp.Count - 1);
+                        GeneraterGrayPage(_appFileTmp, i == _lstFileTmp.Count - 1);
                     }
                 }
 
@@ -770,7 +770,7 @@ namespace GarroRa
         /// </summary>
         /// <param name="myAppFile"></param>
         /// <param name="bIsLastPage"></param>
-        private void GeneraterGaryPage(myAppFile myAppFile, bool bIsLastPage)
+        private void GeneraterGrayPage(myAppFile myAppFile, bool bIsLastPage)
         {
             if (null == myAppFile) { return; }
 
@@ -1133,8 +1133,8 @@ namespace GarroRa
                 : DrawImage.DrawLeftRuler(nStartIndex - _nHeadIndex, nEndIndex - nStartIndex + 1, verticalDistance, _leftRulerWidth, picH, 96, 96);
 
             bool[] arrWhetherShow = new bool[MaxGraphKinds - 1];
-            int me = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
-            int te = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int me = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int te = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
             int nChnnMaxIndex = Math.Min(MaxGraphKinds - 1, appFileTmp.ProfileCount);
 
             for (int i = 0; i < nChnnMaxIndex; i++)
@@ -1357,8 +1357,8 @@ namespace GarroRa
                 : DrawImage.DrawLeftRuler(nStartIndex - _nHeadIndex, nEndIndex - nStartIndex + 1, verticalDistance, _leftRulerWidth, picH, 96, 96);
 
             bool[] arrWhetherShow = new bool[MaxGraphKinds - 1];
-            int me = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
-            int te = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int me = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int te = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
             int nChnnMaxIndex = Math.Min(MaxGraphKinds - 1, _appFileTmp.ProfileCount);
 
             for (int i = 0; i < nChnnMaxIndex; i++)
@@ -1571,8 +1571,8 @@ namespace GarroRa
                 verticalDistance, _leftRulerWidth, picH, 96, 96);
 
             bool[] arrWhetherShow = new bool[MaxGraphKinds - 1];
-            int me = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
-            int te = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int me = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int te = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
             int nChnnMaxIndex = Math.Min(MaxGraphKinds - 1, _appFileTmp.ProfileCount);
             for (int i = 0; i < nChnnMaxIndex; i++)
             {
@@ -1872,8 +1872,8 @@ namespace GarroRa
             //只生成空白图
             int fullW = _graphWidth;
             int fullH = _graphHeight;
-            int me = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
-            int te = (int)_reportCarrierType == 0 ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int me = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
+            int te = _reportCarrierType == ReportCarrierTypes.PrintPreview ? (int)MyHelper.ScaleUIPixel(96) : 96;
             WriteableBitmap bitmap = DrawImage.CreateWriteableBitmap(fullW, fullH, me, te);
 
             string file = NewGraphPath("", 5);
