@@ -105,8 +105,7 @@ namespace GarroRa.Model.Report.CustomTemplate
                     }
                     strText = "";
                 }
-                strText +=
- (Aspose.Words.NodeType.Run == node.NodeType)
+                strText += (Aspose.Words.NodeType.Run == node.NodeType)
                     ? node.GetText().Trim() : "";
             }
             bookMarkItem.OtherName = strText;
