@@ -163,11 +163,11 @@ namespace GarroRa
             }
             if (!string.IsNullOrEmpty(_entrustunit))
             {
-                PutUtf8InField(_entrustunit, bytes, 50, 100);
+                MyBitConvert.StringInBytes(_entrustunit, Encoding.UTF8, bytes, 50, 100);
             }
             if (!string.IsNullOrEmpty(_supervisionunit))
             {
-                PutUtf8InField(_supervisionunit, bytes, 150, 100);
+                MyBitConvert.StringInBytes(_supervisionunit, Encoding.UTF8, bytes, 150, 100);
             }
             if (!string.IsNullOrEmpty(_holeshape))
             {
@@ -191,22 +191,12 @@ namespace GarroRa
             MyBitConvert.SingleInBytes(_fMudSurfaceToPortHole, bytes, 312); 
             if (!string.IsNullOrEmpty(_strProjectSite))
             {
-                PutUtf8InField(_strProjectSite, bytes, 316, 80);
+                MyBitConvert.StringInBytes(_strProjectSite, Encoding.UTF8, bytes, 316, 80);
 
             }
             //气测的原始历史空气声速 20180622
             MyBitConvert.SingleInBytes(_fSourceAirVelociy, bytes, 396); 
             return _segmentlength;
-        }
-
-        private static void PutUtf8InField(string s, byte[] bytes, int offset, int size)
-        {
-            int n = s.Length;
-            while (n > 0 && Encoding.UTF8.GetByteCount(s.Substring(0, n)) > size)
-                n--;
-            if (n > 0 && char.IsHighSurrogate(s[n - 1]))
-                n--;
-            Encoding.UTF8.GetBytes(s, 0, n, bytes, offset);
         }
 
         public void Default(bool isInit = true)//当前年月日，默认强度，一类桩

@@ -77,5 +77,18 @@ namespace GarroRa
 
             return len;
         }
+
+        /// <summary>
+        /// 文本写入定长字段：只写入编码后不超过size字节的完整字符
+        /// </summary>
+        public static void StringInBytes(String value, Encoding encoding, Byte[] bytes, int startIndex, int size)
+        {
+            int n = value.Length;
+            while (n > 0 && encoding.GetByteCount(value.Substring(0, n)) > size)
+                n--;
+            if (n > 0 && char.IsHighSurrogate(value[n - 1]))
+                n--;
+            encoding.GetBytes(value, 0, n, bytes, startIndex);
+        }
     }
 }

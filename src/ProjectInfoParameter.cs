@@ -48,23 +48,23 @@ namespace GarroRa
             ArrayInitalize.memset(bytes, 32, 418);
             if (_proname != null)
             {
-                PutText(_proname, bytes, 0);
+                MyBitConvert.StringInBytes(_proname, Encoding.GetEncoding("gb2312"), bytes, 0, 80);
             }
             if (_holenum != null)
             {
-                PutText(_holenum, bytes, 80);
+                MyBitConvert.StringInBytes(_holenum, Encoding.GetEncoding("gb2312"), bytes, 80, 80);
             }
             if (_detectUnit != null)
             {
-                PutText(_detectUnit, bytes, 160);
+                MyBitConvert.StringInBytes(_detectUnit, Encoding.GetEncoding("gb2312"), bytes, 160, 80);
             }
             if (_constructUnit != null)
             {
-                PutText(_constructUnit, bytes, 240);
+                MyBitConvert.StringInBytes(_constructUnit, Encoding.GetEncoding("gb2312"), bytes, 240, 80);
             }
             if (_detectPerson != null)
             {
-                PutText(_detectPerson, bytes, 320);
+                MyBitConvert.StringInBytes(_detectPerson, Encoding.GetEncoding("gb2312"), bytes, 320, 80);
             }
             if (_detectdate != null)
             {
@@ -75,15 +75,6 @@ namespace GarroRa
                 Encoding.UTF8.GetBytes(_detecttime, 0, _detecttime.Length, bytes, 410);
             }
             return 418;
-        }
-
-        private static void PutText(string text, byte[] bytes, int offset)
-        {
-            Encoding gb2312 = Encoding.GetEncoding("gb2312");
-            int n = text.Length;
-            while (n > 0 && gb2312.GetByteCount(text.Substring(0, n)) > 80)
-                n--;
-            gb2312.GetBytes(text, 0, n, bytes, offset);
         }
 
         #region Property
