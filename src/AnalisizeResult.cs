@@ -192,7 +192,6 @@ namespace GarroRa
             if (!string.IsNullOrEmpty(_strProjectSite))
             {
                 MyBitConvert.StringInBytes(_strProjectSite, Encoding.UTF8, bytes, 316, 80);
-
             }
             //气测的原始历史空气声速 20180622
             MyBitConvert.SingleInBytes(_fSourceAirVelociy, bytes, 396); 

@@ -117,7 +117,6 @@ namespace GarroRa
         {
             writeablebitmap.Lock();
             byte[] medv = new byte[w * w + 1];
-
             int[] hist = new int[256];
             byte temp;
             int m, n, half;

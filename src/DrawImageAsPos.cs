@@ -126,7 +126,6 @@ namespace GarroRa
                 }
                 double _dy = 0;
                 if (((_basevalue - y)) * gainarea * gainvalue > 1.0 * _basevalue * gainarea)
-
                 {
                     //增益饱和
                     if ((_basevalue - y) > 0)

@@ -36,7 +36,6 @@ namespace GarroRa
             _wdDoc.Save(fileName, fileName.EndsWith("docx", StringComparison.OrdinalIgnoreCase) ? Aspose.Words.SaveFormat.Docx : Aspose.Words.SaveFormat.Doc);
 
 
-
             //插入图片后，会临时产生图片文件，项目结束时，清空该目录
             _wdDoc.RemoveAllChildren();
             _wdBuilder = null;

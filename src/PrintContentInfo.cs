@@ -135,7 +135,6 @@ namespace GarroRa
             _nclockDirectI = printcontents.nClockDirectI;
             _isprintGridLine = printcontents.IsPrintGridLine;
             _fixGridHeight = printcontents.FixGridHeight;
-
             _iprintProfileCount = printcontents.PrintProfileCount;
             _isprintEccentrity = printcontents.IsPrintEccentrity;
             _isprintDiameter = printcontents.IsPrintDiameter;

@@ -70,7 +70,6 @@ namespace GarroRa
         {
             string strValue = (string)value;
             // Null, empty or unparsable text gives 0.0, so bad input never throws.
-
             if (string.IsNullOrEmpty(strValue))
             {
                 return 0.0;

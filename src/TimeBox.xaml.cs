@@ -48,7 +48,6 @@ namespace GarroRa
             // SetTimeRange and whenever either index changes. With
             // UpdateSourceTrigger.PropertyChanged the rule runs on every keystroke, and a failing
             // value is not written to StartI.
-
             _startIRule = new CTimeRangeValidationRule() { MinValue=0, MaxValue = _timeRange.EndI };
             Binding startbinding = new Binding("StartI");
             startbinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;

@@ -369,7 +369,6 @@ namespace GarroRa.Model.Report
             if (table.Rows.Count <= row)
                 return;
             _wdBuilder.MoveToCell(_wdDoc.IndexOf(table), row, col, 0);
-
             _wdBuilder.InsertImage(strImagePath, fGraphWidth, fGraphHeight);
         }
 

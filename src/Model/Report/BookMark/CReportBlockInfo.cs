@@ -164,7 +164,6 @@ namespace GarroRa.Model.Report.BookMark
             }
 
             CountChildrenValidity();
-
         }
         public CReportBlockInfo(BookMarkItem markItem)
         {
