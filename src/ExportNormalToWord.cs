@@ -33,7 +33,7 @@ namespace GarroRa
             }
 
             WritePageItems(pageItems);
-            _wdDoc.Save(fileName, fileName.EndsWith("docx", StringComparison.OrdinalIgnoreCase) ? Aspose.Words.SaveFormat.Docx : Aspose.Words.SaveFormat.Doc);
+            _wdDoc.Save(fileName, SaveFormatOf(fileName));
 
 
             //插入图片后，会临时产生图片文件，项目结束时，清空该目录

@@ -118,7 +118,7 @@ namespace GarroRa{
 
             // The save format follows the extension: docx names get the Open XML format, and doc
             // names the binary Word 97-2003 format.
-            _wdDoc.Save(fileName, fileName.EndsWith("docx", StringComparison.OrdinalIgnoreCase) ? SaveFormat.Docx : SaveFormat.Doc);
+            _wdDoc.Save(fileName, SaveFormatOf(fileName));
             // Once these fields are cleared, helpers that check for null, such as
             // InitializedStyle, do nothing until a new document is made.
             _wdBuilder = null;
@@ -509,6 +509,13 @@ namespace GarroRa{
                 fileName.IndexOf("docx", nLen - 4) != -1 || fileName.IndexOf("DOCX", nLen - 4) != -1)
                 return true;
             return false;
+        }
+        /// <summary>
+        /// The save format that the file name's extension asks for: Docx for docx names, else Doc.
+        /// </summary>
+        protected static SaveFormat SaveFormatOf(string fileName)
+        {
+            return fileName.EndsWith("docx", StringComparison.OrdinalIgnoreCase) ? SaveFormat.Docx : SaveFormat.Doc;
         }
         /// <summary>
         /// Returns at once when there is no document or builder. It reuses a style named
