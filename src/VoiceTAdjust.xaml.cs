@@ -22,8 +22,7 @@ namespace GarroRa
         private void Window_Closed(object sender, EventArgs e)
         {
             float AmendTime;
-            float MistakeTime = App.myAppFile.Machinepara.SampleLen * App.myAppFile.Machinepara.Interval;
-            if (!float.TryParse(txtValue.Text, out AmendTime) || AmendTime <= 0-MistakeTime || AmendTime >= MistakeTime)
+            if (!TryGetAmendTime(out AmendTime))
                 AmendTime = App.WaveHandleHelper.AmendTime;
             if (IsPressOK == true)
             {
@@ -47,14 +46,24 @@ namespace GarroRa
             txtValue.Text = AmendTbackup.ToString("0.00");
         }
 
+        /// <summary>
+        /// 解析输入的声时修正值：须为数字，且在正负采样时长之内
+        /// </summary>
+        private bool TryGetAmendTime(out float AmendTime)
+        {
+            bool isNumber = float.TryParse(txtValue.Text, out AmendTime);
+            float MistakeTime = App.myAppFile.Machinepara.SampleLen * App.myAppFile.Machinepara.Interval;
+            if (!isNumber || AmendTime <= 0-MistakeTime || AmendTime >= MistakeTime)
+                return false;
+            return true;
+        }
+
         private void txtValue_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {//输入回车解析数据
                 float AmendTime;
-                bool isNumber = float.TryParse(txtValue.Text, out AmendTime);
-                float MistakeTime = App.myAppFile.Machinepara.SampleLen * App.myAppFile.Machinepara.Interval;
-                if (!isNumber || AmendTime <= 0-MistakeTime || AmendTime >= MistakeTime)
+                if (!TryGetAmendTime(out AmendTime))
                 {
                     ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("VoiceTAdjustMessage.NewAcousticTimeInvalid"));
                     txtValue.Text = App.WaveHandleHelper.AmendTime.ToString("0.00");
