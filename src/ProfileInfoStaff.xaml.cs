@@ -37,10 +37,6 @@ namespace GarroRa
         /// </summary>
         private int _testShapeIndex;
         /// <summary>
-        /// 深度修正是否失败并已撤销
-        /// </summary>
-        private bool m_bDepthCorrectFailed;
-        /// <summary>
         ///界面绘图顺序
         /// </summary>
         private List<string> sProfileNums = new List<string>();
@@ -280,9 +276,7 @@ namespace GarroRa
                         ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.PutInDetphOutRange"));
                         return;
                     }
-                    m_bDepthCorrectFailed = false;
-                    DepthCorrect(moveValue);
-                    if (!m_bDepthCorrectFailed)
+                    if (DepthCorrect(moveValue))
                     {
                         m_ProfileInfo.DeepAdjsut = moveValue;
                         App.myAppFile.Analysizeres.DepthAdjust = moveValue;
@@ -329,14 +323,15 @@ namespace GarroRa
         /// 修正桩的深度
         /// </summary>
         /// <param name="moveDepth">单位-米</param>
-        void DepthCorrect(float moveDepth)
+        /// <returns>数据将丢失而已撤销时为false</returns>
+        bool DepthCorrect(float moveDepth)
         {
             float fOriginDepth = App.myAppFile.Experimentpara.OriginDeep;
 
             if (moveDepth <= -1 * fOriginDepth || moveDepth > fOriginDepth)
             {
                 ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.PutInDetphOutRange"));
-                return;                
+                return true;                
             }            
             float zeroHeigh = App.myAppFile.ExperimentData.InitHeight;
             bool isup = App.myAppFile.ExperimentData.IsUp;
@@ -358,7 +353,7 @@ namespace GarroRa
             }
             else
             {
-                return;//脉冲深度不变
+                return true;//脉冲深度不变
             }
             //undo or redo
             App.UndoOrRedo.UndoBeginOrEndPush(true);
@@ -390,8 +385,7 @@ namespace GarroRa
                 {
                     ShareElement.ShowPromptMessage(CLanguageHelper.FromResourceDictionary("ViewActionMessage.ParaErrorDatasLost"));
                     App.UndoOrRedo.Undo(false);
-                    m_bDepthCorrectFailed = true;
-                    return;
+                    return false;
                 }
                 App.myAppFile.ExperimentData.ProfileDataLst[index].AdjustDeepValueByHoleDepth(fOriginDepth, space);
                 App.myAppFile.ExperimentData.ProfileDataLst[index].InitalizedProfile(true);
@@ -413,6 +407,7 @@ namespace GarroRa
             App.SetModifiedFlag(true);
             //通知界面更新图片CURVES        
             ((MainWindow)Application.Current.MainWindow).UpdateView(3);
+            return true;
         }
         /// <summary>
         /// 校正桩长，调整桩底标高
