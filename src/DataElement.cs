@@ -1308,6 +1308,7 @@ namespace GarroRa
             pHilbths = new double[len];
             double[] cosSecta = new double[tlen];
             double[] humDatas = new double[tlen];
+            double prevSecta = 0;
 
             for (int i = 0; i < tlen; i++)
             {
@@ -1320,10 +1321,12 @@ namespace GarroRa
                 {
                     cosSecta[i] = Math.Atan(_philbthDatas[i] / val);
                 }
+                double secta = cosSecta[i];
                 if (i > 0)
                 {
-                    cosSecta[i] -= cosSecta[i - 1];
+                    cosSecta[i] -= prevSecta;
                 }
+                prevSecta = secta;
                 humDatas[i] = Math.Sqrt(val * val + _philbthDatas[i] * _philbthDatas[i]);
             }
             cosSecta[0] = cosSecta[1];

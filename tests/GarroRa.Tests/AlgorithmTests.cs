@@ -132,5 +132,24 @@ namespace GarroRa.Tests
             Assert.Equal(44, t);
             Assert.Equal(44, ct);
         }
+
+        [Fact]
+        public void IdealHilbthArray_ConstantPhaseHasNoPhaseStep()
+        {
+            // Every sample sits at the same phase (atan(100 / 100)), so each phase difference is 0.
+            DataElement ele = new DataElement { IsVaild = true, pDatas = new short[16], pHilbthDatas = new double[16] };
+            for (int i = 0; i < 16; i++)
+            {
+                ele.pDatas[i] = 2148;
+                ele.pHilbthDatas[i] = 100;
+            }
+            double[] phase;
+            int len;
+
+            ele.GetIdealHilbthArray(out phase, out len, true);
+
+            Assert.Equal(16, len);
+            Assert.All(phase, p => Assert.Equal(0, p, 6));
+        }
     }
 }
