@@ -260,13 +260,13 @@ namespace GarroRa
                     continue;
                 
                 float df = t.MudVoiceSpeed - _voiceAD[0].AvgValue;
-                speedsum = speedsum + df * df / (this.HoleLineLst.Count - 1);
+                speedsum = speedsum + df * df / (count - 1);
 
                 df = t.HoleLineM - _voiceAD[1].AvgValue;
-                sdspansum = sdspansum + df * df / (this.HoleLineLst.Count - 1);
+                sdspansum = sdspansum + df * df / (count - 1);
 
                 df = t.HolelineT - _voiceAD[2].AvgValue;
-                htsum = htsum + df * df / (this.HoleLineLst.Count - 1);
+                htsum = htsum + df * df / (count - 1);
             }
 
             _voiceAD[0].DevValue = (float)Math.Sqrt(speedsum);
@@ -322,6 +322,7 @@ namespace GarroRa
             Nt = (int)(((GrayStartT / Interval) / 3.0) + 0.5);
             for (i = 0; i < depthNum; i++)
             {
+                IdealHoleIndex[i] = -1; // 无效或无数据的深度不参与平均
                 if (DataElementLst[i].IsVaild && DataElementLst[i].pDatas != null)
                 {
                     env.Init(DataElementLst[i].pDatas, len, interval, DataElementLst[i].MainTb, Nt, vlen, Cv, DataElementLst[i].DelayTime, true, 2048);
@@ -1363,7 +1364,7 @@ namespace GarroRa
                     float _max = System.Linq.Enumerable.Max(_dataEle.pDatasNoise);
                     float _fs = Math.Max(Math.Abs(_min), Math.Abs(_max));
                     if (_fs == 0.0f)
-                        return;
+                        continue;
 
                     if (Math.Abs(_fs - 0) > 0.001f)
                     {       // 幅值归一化

@@ -227,5 +227,39 @@ namespace GarroRa.Tests
             Assert.Equal(new short[] { 3, 4 }, data[1].DataElementLst[0].pDatas);
             Assert.Equal(new short[] { 3, 4 }, data[3].DataElementLst[0].pDatas);
         }
+
+        [Fact]
+        public void CalcAnalysisData_DeviationIsOverTheCroppedDepths()
+        {
+            ProfileDataCollections pdc = Profile(0f, 1f, 2f, 3f);
+            float[] diameters = { 100, 200, 300, 900 };
+            for (int i = 0; i < 4; i++)
+            {
+                pdc.HoleLineLst[i].HoleLineM = diameters[i];
+            }
+            pdc.HeadIndex = 0;
+            pdc.TailIndex = 2;
+
+            pdc.CalcAnalysisData(false);
+
+            // Depths 0..2: mean 200, sample deviation sqrt((100² + 0 + 100²) / 2) = 100.
+            Assert.Equal(0.2f, pdc.VoiceAD[1].AvgValue, 4);
+            Assert.Equal(100f, pdc.VoiceAD[1].DevValue, 3);
+        }
+
+        [Fact]
+        public void sProcAmpNorm_ASilentTraceLeavesTheLaterTracesNormalized()
+        {
+            ProfileDataCollections pdc = Profile(0f, 1f);
+            pdc.DataElementLst[0].pDataOrg = new short[4];
+            pdc.DataElementLst[0].pDatasNoise = new float[4];
+            pdc.DataElementLst[1].pDataOrg = new short[4];
+            pdc.DataElementLst[1].pDatasNoise = new float[] { 0, 10, -20, 5 };
+
+            pdc.sProcAmpNorm();
+
+            Assert.Equal(new float[4], pdc.DataElementLst[0].pDatasNoise);
+            Assert.Equal(new[] { 0f, 1023.5f, -2047f, 511.75f }, pdc.DataElementLst[1].pDatasNoise);
+        }
     }
 }
