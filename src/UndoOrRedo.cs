@@ -1058,6 +1058,12 @@ namespace GarroRa
                         vus_v = 0;
                         vus_undoValue.RemoveAt(vus_v);
                     }
+                    else if (type == Type.GetType("System.Byte"))
+                    {
+                        vl_v = 0;
+                        vl_undoValueAddress.RemoveAt(vl_v);
+                        vy_undoValue.RemoveAt(0);
+                    }
                     else if (type == Type.GetType("GarroRa.DataElement"))
                     {
                         vl_v = 0;
@@ -1458,7 +1464,7 @@ namespace GarroRa
             if (vi_undoStep.Count <= 0 || vl_undoValueAddress.Count <= 0
                 || vs_undoValueType.Count <= 0 ||
                 (vb_undoValue.Count <= 0 && vi_undoValue.Count <= 0 && vf_undoValue.Count <= 0
-                && vus_redoValue.Count <= 0 && v_undoDataEle.Count <= 0
+                && vus_undoValue.Count <= 0 && v_undoDataEle.Count <= 0
                 && v_undoProfileData.Count == 0 && v_undoHoleLine.Count == 0 && vy_undoValue.Count == 0))
             {
                 UndoClearAll();
@@ -1470,76 +1476,85 @@ namespace GarroRa
                 int iStep = vi_undoStep[lenUStep];
                 vi_undoStep.RemoveAt(lenUStep);
 
-                lenUStep = vs_undoValueType.Count - 1;
-                Type type = vs_undoValueType[lenUStep];
-                vs_undoValueType.RemoveAt(lenUStep);
-
-                lenUStep = vl_undoValueAddress.Count - 1;
-                if (!string.IsNullOrEmpty(v_undoPropertyName[lenUStep]))
+                for (int i = 0; i < iStep; i++)
                 {
-                    if (!EraseUndoProperty(lenUStep, v_undoPropertyName[lenUStep]))
+                    lenUStep = vs_undoValueType.Count - 1;
+                    Type type = vs_undoValueType[lenUStep];
+                    vs_undoValueType.RemoveAt(lenUStep);
+
+                    lenUStep = vl_undoValueAddress.Count - 1;
+                    if (!string.IsNullOrEmpty(v_undoPropertyName[lenUStep]))
+                    {
+                        if (!EraseUndoProperty(lenUStep, v_undoPropertyName[lenUStep]))
+                        {
+                            PromptUndoError();
+                            UndoClearAll();
+                            return false;
+                        }
+                    }
+                    else if (type == Type.GetType("System.Boolean"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = vb_undoValue.Count - 1;
+                        vb_undoValue.RemoveAt(lenUValue);
+                    }
+                    else if (type == Type.GetType("System.Int32"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = vi_undoValue.Count - 1;
+                        vi_undoValue.RemoveAt(lenUValue);
+                    }
+                    else if (type == Type.GetType("System.UInt16"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = vus_undoValue.Count - 1;
+                        vus_undoValue.RemoveAt(lenUValue);
+                    }
+                    else if (type == Type.GetType("System.Single"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = vf_undoValue.Count - 1;
+                        vf_undoValue.RemoveAt(lenUValue);
+                    }
+                    else if (type == Type.GetType("System.Byte"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = vy_undoValue.Count - 1;
+                        vy_undoValue.RemoveAt(lenUValue);
+                    }
+                    else if (type == Type.GetType("GarroRa.DataElement"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = v_undoDataEle.Count - 1;
+                        DataElement td = v_undoDataEle[lenUValue];
+                        if (td != null)
+                            td.Clear();
+                        v_undoDataEle.RemoveAt(lenUValue);
+                    }
+                    else if (type == Type.GetType("GarroRa.ProfileDataCollections"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = v_undoProfileData.Count - 1;
+                        ProfileDataCollections tpf = v_undoProfileData[lenUValue];
+                        if (tpf != null)
+                            tpf.Clear(true);
+                        v_undoProfileData.RemoveAt(lenUValue);
+                    }
+                    else if (type == Type.GetType("GarroRa.HoleLineData"))
+                    {
+                        vl_undoValueAddress.RemoveAt(lenUStep);
+                        int lenUValue = v_undoHoleLine.Count - 1;
+                        v_undoHoleLine.RemoveAt(lenUValue);
+                    }
+                    else
                     {
                         PromptUndoError();
                         UndoClearAll();
                         return false;
                     }
+                    lenUStep = v_undoPropertyName.Count - 1;
+                    v_undoPropertyName.RemoveAt(lenUStep);
                 }
-                else if (type == Type.GetType("System.Boolean"))
-                {
-                    vl_undoValueAddress.RemoveAt(lenUStep);
-                    int lenUValue = vb_undoValue.Count - 1;
-                    vb_undoValue.RemoveAt(lenUValue);
-                }
-                else if (type == Type.GetType("System.Int32"))
-                {
-                    vl_undoValueAddress.RemoveAt(lenUStep);
-                    int lenUValue = vi_undoValue.Count - 1;
-                    vi_undoValue.RemoveAt(lenUValue);
-                }
-                else if (type == Type.GetType("System.UInt16"))
-                {
-                    vl_undoValueAddress.RemoveAt(lenUStep);
-                    int lenUValue = vus_undoValue.Count - 1;
-                    vus_undoValue.RemoveAt(lenUValue);
-                }
-                else if (type == Type.GetType("System.Single"))
-                {
-                    vl_undoValueAddress.RemoveAt(lenUStep);
-                    int lenUValue = vf_undoValue.Count - 1;
-                    vf_undoValue.RemoveAt(lenUValue);
-                }
-                else if (type == Type.GetType("GarroRa.DataElement"))
-                {
-                    vl_undoValueAddress.RemoveAt(lenUStep);
-                    int lenUValue = v_undoDataEle.Count - 1;
-                    DataElement td = v_undoDataEle[lenUValue];
-                    if (td != null)
-                        td.Clear();
-                    v_undoDataEle.RemoveAt(lenUValue);
-                }
-                else if (type == Type.GetType("GarroRa.ProfileDataCollections"))
-                {
-                    vl_undoValueAddress.RemoveAt(lenUStep);
-                    int lenUValue = v_undoProfileData.Count - 1;
-                    ProfileDataCollections tpf = v_undoProfileData[lenUValue];
-                    if (tpf != null)
-                        tpf.Clear(true);
-                    v_undoProfileData.RemoveAt(lenUValue);
-                }
-                else if (type == Type.GetType("GarroRa.HoleLineData"))
-                {
-                    vl_undoValueAddress.RemoveAt(lenUStep);
-                    int lenUValue = v_undoHoleLine.Count - 1;
-                    v_undoHoleLine.RemoveAt(lenUValue);
-                }
-                else
-                {
-                    PromptUndoError();
-                    UndoClearAll();
-                    return false;
-                }
-                lenUStep = v_undoPropertyName.Count - 1;
-                v_undoPropertyName.RemoveAt(lenUStep);
             }
             return true;
         }

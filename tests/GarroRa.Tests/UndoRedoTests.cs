@@ -106,5 +106,49 @@ namespace GarroRa.Tests
             Assert.True(undo.Undo());
             Assert.Equal(4, pdc.DeepCount);
         }
+
+        [Fact]
+        public void DelOneStepUndo_RemovesEveryEntryOfTheStep()
+        {
+            UndoOrRedo undo = new UndoOrRedo();
+            ProfileDataCollections first = Profile(4), second = Profile(4), third = Profile(4);
+            undo.UndoPushType(3, first);
+            undo.UndoBeginOrEndPush(true);
+            undo.UndoPushType(UndoOrRedoType.ProfileData, second);
+            undo.UndoPushType(UndoOrRedoType.ProfileData, third);
+            undo.UndoBeginOrEndPush(false);
+            first.DeleteHeadOrTail(1, false);
+            second.DeleteHeadOrTail(1, false);
+
+            Assert.True(undo.DelOneStepUndo());
+            Assert.True(undo.Undo());
+            Assert.Equal(4, first.DeepCount);
+            Assert.Equal(3, second.DeepCount);
+            Assert.False(undo.CanUndo());
+        }
+
+        [Fact]
+        public unsafe void PointerPushedSteps_AreDeletedAndErasedAtTheStepLimit()
+        {
+            UndoOrRedo undo = new UndoOrRedo();
+            ushort us = 7;
+            byte by = 3;
+            undo.UndoPushType(3, &us);
+            Assert.True(undo.DelOneStepUndo());
+            undo.UndoPushType(3, &by);
+            Assert.True(undo.DelOneStepUndo());
+
+            // The oldest step, a byte, is the one dropped when the step limit is passed.
+            AnalisizeResult result = new AnalisizeResult { TestLength = 20f };
+            undo.UndoPushType(3, &by);
+            for (int i = 0; i < UndoOrRedo.undoOrRedoStep; i++)
+            {
+                undo.UndoPushType(3, result, result.TestLength, result.TestLength.GetType(), "TestLength");
+            }
+            Assert.Equal(UndoOrRedo.undoOrRedoStep, undo.vi_undoStep.Count);
+            result.TestLength = 18f;
+            Assert.True(undo.Undo());
+            Assert.Equal(20f, result.TestLength);
+        }
     }
 }
