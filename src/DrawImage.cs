@@ -723,6 +723,7 @@ namespace GarroRa
                     if (index < row && index >= 0)
                     {
                         float ival = objFile.Machinepara.Interval;
+                        nStart = 1;
                         if (App.WaveHandleHelper.IsEnableManigy && dataele.GainVoiceTime > dataele.DelayTime) // 灰度清晰化
                         {
                             nStart = (int)((dataele.GainVoiceTime - dataele.DelayTime) / ival + 0.5);
@@ -1196,7 +1197,7 @@ namespace GarroRa
             TextOptions.SetTextFormattingMode(writerBitmap, System.Windows.Media.TextFormattingMode.Display);
             TextOptions.SetTextRenderingMode(writerBitmap, System.Windows.Media.TextRenderingMode.ClearType);
             writerBitmap.Lock();
-            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(realW + 1, rulerHeight,
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(realW, rulerHeight,
                    writerBitmap.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, writerBitmap.BackBuffer))
             {
                 bitmap.SetResolution(DPIX, DPIY);
@@ -1533,7 +1534,7 @@ namespace GarroRa
             TextOptions.SetTextRenderingMode(writerBitmap, System.Windows.Media.TextRenderingMode.ClearType);
 
             writerBitmap.Lock();
-            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ImgWidth +1, ImgHeigth,
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ImgWidth, ImgHeigth,
                    writerBitmap.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, writerBitmap.BackBuffer))
             {
                 bitmap.SetResolution(DPIX, DPIY);
@@ -1736,7 +1737,7 @@ namespace GarroRa
             TextOptions.SetTextRenderingMode(writerBitmap, System.Windows.Media.TextRenderingMode.ClearType);
 
             writerBitmap.Lock();
-            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ImgWidth + 1, ImgHeigth,
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ImgWidth, ImgHeigth,
                    writerBitmap.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, writerBitmap.BackBuffer))
             {
 
@@ -2215,7 +2216,7 @@ namespace GarroRa
                     else
                     {
                         float c = (float)(s[i].X - s[i - 1].X) / (float)(s[i].Y - s[i - 1].Y);
-                        d[num].X = (int)(s[i].X - c * s[i].Y);
+                        d[num].X = (int)(s[i].X - c * (s[i].Y - baseptY));
                         d[num].Y = baseptY;
                         num++;
                     }
@@ -2263,8 +2264,11 @@ namespace GarroRa
                 return null;
             }
             using (Stream stream = new MemoryStream(File.ReadAllBytes(imagePath)))
+            using (System.Drawing.Image source = System.Drawing.Image.FromStream(stream))
             {
-                System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
+                // GDI+ reads an image from its stream until it is disposed, so the caller gets a copy
+                // that holds its own pixels.
+                System.Drawing.Image image = new System.Drawing.Bitmap(source);
                 stream.Close();
                 return image;
             }
