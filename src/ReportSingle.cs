@@ -31,6 +31,7 @@ namespace GarroRa
         private int _leftRulerWidth, _topRulerHeight;
         //当前报告是否已经画过 管线接线图 了，一个纸质报告只需一张
         private bool _bHasDrawTube;
+        private int _nTubeNo; //每个文件的管线图各存一个文件
 
         public ReportSingle()
             : base()
@@ -464,7 +465,7 @@ namespace GarroRa
                             strVal = "";
                             break;
                     }
-                    pageItem.InsertCellItem(cellPosStart + nColIndex + i + 1, NewDataCell(nRowIndex + j, nColIndex + i, 1, nColSpans, strVal, 0));
+                    pageItem.InsertCellItem(cellPosStart + nColIndex + i + 1, NewDataCell(nRowIndex + j, nColIndex + i + 1, 1, nColSpans, strVal, 0));
                 }
                 cellPosStart += 6;
             }
@@ -1316,6 +1317,7 @@ namespace GarroRa
         /// <param name="nBmpH"></param>
         private void DrawTubeWiringBitmap(int nBmpW, int nBmpH)
         {
+            _nTubeNo++;
             string file = TubeWiringBitmapPath();
             int curAngle = App.PrintContentInfo.PrintAngle;
             int shapeTmp = _appFileTmp.Analysizeres.nTestShape;                
@@ -1328,7 +1330,7 @@ namespace GarroRa
 
         private string TubeWiringBitmapPath()
         {
-            return ReportBuilder.ImageTempDirectory + @"\TubeWiringDiagram.jpg";
+            return ReportBuilder.ImageTempDirectory + @"\TubeWiringDiagram" + _nTubeNo + ".jpg";
         }
 
         /// <summary>
